@@ -1,0 +1,25 @@
+namespace dormeTix.Core.Utilities
+{
+    public static class CheckSum
+    {
+        /// <summary>
+        /// CheckSum algorithm
+        /// </summary>
+        /// <param name="data">Data block</param>
+        /// <param name="index">Data start offset</param>
+        /// <param name="count">Data length</param>
+        /// <returns>CheckSum byte result</returns>
+        public static byte Calc(byte[] data, int index, int count)
+        {
+            byte num = 0;
+            // The end bound is computed once before index starts advancing. A count of zero or
+            // less returns 0.
+            for (int i = index + count;index < i;index++)
+            {
+                // Byte addition wraps modulo 256, so for example 200 + 100 gives 44.
+                num += data[index];
+            }
+            return num;
+        }
+    }
+}
