@@ -49,6 +49,17 @@ namespace dormeTix.Core.Configurations
         }
 
         /// <summary>
+        /// After Unread the next node is the current one, so moving to content takes the step back
+        /// instead of leaving it for a later Read. Mono's DeserializeSection starts with
+        /// MoveToContent where .NET Framework's starts with Read.
+        /// </summary>
+        public override XmlNodeType MoveToContent()
+        {
+            hasUnread = false;
+            return base.MoveToContent();
+        }
+
+        /// <summary>
         /// This supplies positions for ConfigurationErrorsException built from this reader.
         /// </summary>
         int IConfigErrorInfo.LineNumber => LineNumber;

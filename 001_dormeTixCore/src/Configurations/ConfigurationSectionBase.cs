@@ -78,7 +78,7 @@ namespace dormeTix.Core.Configurations
                         case XmlNodeType.XmlDeclaration:
                             break;
                         default:
-                            throw new ConfigurationErrorsException(Resources.UnrecognizedElement, reader);
+                            throw new ConfigurationErrorsException(string.Format(Resources.UnrecognizedElement, reader.Name), reader);
                     }
                 }
                 // The root name must match exactly, with case.
@@ -133,7 +133,15 @@ namespace dormeTix.Core.Configurations
         private ConfigurationErrorsException GetError()
         {
             var errors = new ArrayList();
-            ListErrors(errors);
+            try
+            {
+                ListErrors(errors);
+            }
+            catch (NotImplementedException)
+            {
+                // Mono keeps no list: its deserialization throws each error as it meets it.
+                return null;
+            }
             if (errors.Count == 0)
             {
                 return null;
