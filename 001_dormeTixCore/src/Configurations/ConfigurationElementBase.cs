@@ -1,10 +1,26 @@
 using System.Configuration;
+using System.Linq;
+using System.Xml;
 
 namespace dormeTix.Core.Configurations
 {
     public abstract class ConfigurationElementBase : ConfigurationElement, IConfigurationElement
     {
         public abstract object ElementKey { get; }
+
+        protected override void DeserializeElement(XmlReader reader, bool serializeCollectionKey)
+        {
+            // Mono does not check required attributes itself, so the missing ones are noted before
+            // reading and go to OnRequiredPropertyNotFound after it.
+            var missing = Properties.Cast<ConfigurationProperty>()
+                .Where(p => p.IsRequired && !typeof(ConfigurationElement).IsAssignableFrom(p.Type) && reader.GetAttribute(p.Name) == null)
+                .ToList();
+            base.DeserializeElement(reader, serializeCollectionKey);
+            foreach (var property in missing)
+            {
+                this[property] = OnRequiredPropertyNotFound(property.Name);
+            }
+        }
 
         protected override void PostDeserialize()
         {
