@@ -1,5 +1,7 @@
+using System.ComponentModel;
 using System.Configuration;
 using System.Drawing;
+using System.Text;
 
 using dormeTix.Core.Configurations;
 
@@ -16,6 +18,10 @@ public class ConfigurationTests
 
         [ConfigurationProperty("ports")]
         public KeyedValueRangeElementCollection<int> Ports => (KeyedValueRangeElementCollection<int>)this["ports"];
+
+        [ConfigurationProperty("encoding")]
+        [TypeConverter(typeof(EncodingConverter))]
+        public Encoding Encoding => (Encoding)this["encoding"];
     }
 
     /// <summary>Opens a section written in an application configuration file, as the program does.</summary>
@@ -78,13 +84,14 @@ public class ConfigurationTests
     }
 
     [Fact]
-    public void KeyedValueRangesAndColourLoad()
+    public void KeyedValueRangesColourAndEncodingLoad()
     {
-        var section = ConfigurationSectionBase.LoadFromString<TestSection>(@"<?xml version=""1.0""?><!-- c --><test>
+        var section = ConfigurationSectionBase.LoadFromString<TestSection>(@"<?xml version=""1.0""?><!-- c --><test encoding=""shift_jis"">
   <back color=""Red"" />
   <ports><range name=""http"" value=""80,8000-8099"" /><range name=""low"" value="" -10 - -1 , 0"" /></ports>
 </test>", "test");
         Assert.Equal(Color.Red, section.Back.Color);
+        Assert.Equal(932, section.Encoding.CodePage);
         var items = section.Ports.Items;
         Assert.Equal(new[] { "http", "low" }, items.Keys);
         Assert.Equal(new[] { 80, 8000, 8099 }, new[] { 79, 80, 81, 7999, 8000, 8099, 8100 }.Where(items["http"].Contains));

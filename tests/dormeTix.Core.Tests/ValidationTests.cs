@@ -5,6 +5,7 @@ using System.Drawing;
 
 using dormeTix.Core.ComponentModel;
 using dormeTix.Core.Configurations;
+using dormeTix.Core.Utilities;
 
 using Xunit;
 
@@ -130,5 +131,15 @@ public class ValidationTests
         Assert.True(flags["Right"].ShouldSerializeValue(settings.Sides));
         flags["Right"].ResetValue(settings.Sides);
         Assert.Equal(Sides.Left | Sides.Top, settings.Sides);
+    }
+
+    [Fact]
+    public void EnumDisplayNamesConvertBothWays()
+    {
+        var converter = new EnumDisplayNameConverter(typeof(NotificationIcon));
+        Assert.Equal("情報", converter.ConvertToString(NotificationIcon.Information));
+        Assert.Equal(NotificationIcon.Information, converter.ConvertFromString("情報"));
+        Assert.Equal(NotificationIcon.None, converter.ConvertFromString("None"));
+        Assert.Equal("エラー", EnumDisplayNameCache<NotificationIcon>.GetName(NotificationIcon.Error));
     }
 }

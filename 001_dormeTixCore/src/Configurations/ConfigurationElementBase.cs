@@ -13,7 +13,7 @@ namespace dormeTix.Core.Configurations
             // Mono does not check required attributes itself, so the missing ones are noted before
             // reading and go to OnRequiredPropertyNotFound after it.
             var missing = Properties.Cast<ConfigurationProperty>()
-                .Where(p => p.IsRequired && !typeof(ConfigurationElement).IsAssignableFrom(p.Type) && reader.GetAttribute(p.Name) == null)
+                .Where(p => !serializeCollectionKey && p.IsRequired && !typeof(ConfigurationElement).IsAssignableFrom(p.Type) && reader.GetAttribute(p.Name) == null)
                 .ToList();
             base.DeserializeElement(reader, serializeCollectionKey);
             foreach (var property in missing)
