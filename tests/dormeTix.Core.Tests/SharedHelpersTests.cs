@@ -122,9 +122,9 @@ public class TabFormatter : ILogFormatter
 /// <summary>Loads a loggerSection the way App.config holds it, from a temporary config file.</summary>
 internal static class TestConfig
 {
-    public static LoggerConfigurationSection LoadLoggerSection(string loggers, string? folder = null)
+    public static LoggerConfigurationSection LoadLoggerSection(string loggers)
     {
-        var dir = folder ?? Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+        var dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
         var file = Path.Combine(dir, "app.config");
         File.WriteAllText(file,
@@ -145,8 +145,7 @@ internal static class TestConfig
         }
         finally
         {
-            if (folder is null)
-                Directory.Delete(dir, true);
+            Directory.Delete(dir, true);
         }
     }
 }

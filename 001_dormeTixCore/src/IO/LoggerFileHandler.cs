@@ -124,8 +124,12 @@ public sealed class LoggerFileHandler : LoggerHandlerBase, IDisposable
         PurgeDays = GetInt(dic, "purgeDays", PurgeDays);
 
         path = StringUtility.SubstituteParameters(path, p => Preferences.Preference.EnvironmentResolver(p));
-        // A relative path is resolved against the folder of the configuration file.
-        settingPath = GetPath(GetDirectoryName(conf.ElementInformation.Source), path);
+        // A relative path is resolved against the folder of the configuration file. Mono records
+        // no Source for an element, so the application's configuration file is taken there.
+        var source = conf.ElementInformation.Source;
+        if (string.IsNullOrEmpty(source))
+            source = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
+        settingPath = GetPath(GetDirectoryName(source), path);
     }
 
     /// <summary>LoggerFileHandler クラスの新しいインスタンスを初期化します。</summary>
@@ -154,7 +158,7 @@ public sealed class LoggerFileHandler : LoggerHandlerBase, IDisposable
     {
         // If the folder cannot be created, the handler stays uninitialized and Print writes
         // nothing.
-        string path = AppendSepChar(settingPath);
+        string path = AppendSepChar(settingPath, Path.DirectorySeparatorChar);
 
         if (!Exists(path) && !CreateDirectoryQuietly(path))
             return;
