@@ -380,7 +380,7 @@ namespace dormeTix.Core.IO
             WrapFileOperation(() =>
             {
                 // Invoke native API
-                if (!WindowsAPI.MoveFileEx(sourceFileName, destFileName, (dormeTix.Core.Platforms.MoveFileFlags)flags))
+                if (!WindowsAPI.MoveFileEx(sourceFileName, destFileName, (dormeTix.Core.Platforms.MoveFileFlags)(flags & ~MoveFileFlags.NoVerifyCompletion)))
                     Error.WinIOError(sourceFileName + ": " + destFileName);
 
                 if ((flags & (MoveFileFlags.DelayUntilReboot|MoveFileFlags.NoVerifyCompletion)) == 0)

@@ -25,7 +25,7 @@ namespace dormeTix.Core.Platforms
         /// </summary>
         public static int ErrorCodeFromHR(int hr)
         {
-            return (hr & 0xFFFF0000) == unchecked((int)0x80070000) ? hr & 0xFFFF : hr;
+            return (hr & unchecked((int)0xFFFF0000)) == unchecked((int)0x80070000) ? hr & 0xFFFF : hr;
         }
 
         /// <summary>
