@@ -8,7 +8,7 @@ namespace dormeTix.Core.IO.DataSources
   /// Read-only default: lock and transaction members throw NotSupportedException until overridden,
   /// EditSupported is false, and Dispose calls Close.
   /// </summary>
-  public abstract class DataSourceBase : IDataSource, ITransaction
+  public abstract class DataSourceBase : IDataSource, ITransaction, IDisposable
   {
     #region Common
 
