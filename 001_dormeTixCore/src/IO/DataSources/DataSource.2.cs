@@ -655,7 +655,7 @@ public class MemoryDataSource : DataSourceBase
 				{
 					var dataKey = pair.Key;
 					var oMemStream = pair.Value;
-					if (!iMemStreams.TryGetValue(DataKey(dataKey), out var iMemStream))
+					if (!iMemStreams.TryGetValue(dataKey, out var iMemStream))
 					{
 						// A key that has no input yet gets an empty original stream, so Commit
 						// handlers always receive two non-null streams.
@@ -677,7 +677,7 @@ public class MemoryDataSource : DataSourceBase
 					oMemStream.CopyTo(iMemStream);
 					oMemStream.Dispose();
 
-					iMemStreams[DataKey(dataKey)] = iMemStream;
+					iMemStreams[dataKey] = iMemStream;
 				}
 
 				// After a commit, the output map is empty and all written data has become input.

@@ -218,12 +218,12 @@ namespace dormeTix.Core.IO.DataSources
       // per key after its move.
       foreach (var dataKey in outputDataKeys)
       {
-        string file = ToFilename(dataKey);
-        string tmpfile = ToFilename(dataKey, ".tmp");
+        string file = ToFilename(dataKey.Value);
+        string tmpfile = ToFilename(dataKey.Value, ".tmp");
         FileSystem.Delete(file, FileOperationOption.None);
         FileSystem.Move(tmpfile, file, MoveFileFlags.None);
 
-        transactionSetting?.Commit(dataKey);
+        transactionSetting?.Commit(dataKey.Value);
       }
       outputDataKeys.Clear();
 
@@ -241,10 +241,10 @@ namespace dormeTix.Core.IO.DataSources
       // Only temp files are deleted; the originals stay untouched.
       foreach (var dataKey in outputDataKeys)
       {
-        string tmpfile = ToFilename(dataKey, ".tmp");
+        string tmpfile = ToFilename(dataKey.Value, ".tmp");
         FileSystem.Delete(tmpfile, FileOperationOption.None);
 
-        transactionSetting?.Rollback(dataKey);
+        transactionSetting?.Rollback(dataKey.Value);
       }
       outputDataKeys.Clear();
 
