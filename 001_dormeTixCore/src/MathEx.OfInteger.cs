@@ -87,10 +87,10 @@ namespace dormeTix.Core
 
 		public static int Log10(ulong n)
 		{
-			// uint tops out near 4.29e9, so anything from 1e10 upward is divided down first. The
-			// highest ulong gives 19.
+			// uint tops out near 4.29e9, so values above it and below 1e10 give 9 directly, and
+			// anything from 1e10 upward is divided down first. The highest ulong gives 19.
 			if (n < 10000000000ul) {
-				return Log10((uint)n);
+				return n > uint.MaxValue ? 9 : Log10((uint)n);
 			} else return Log10((uint)(n / 10000000000ul)) + 10;
 		}
 

@@ -56,7 +56,9 @@ public class UndoManager
 				if ((this.undoList[lp].Flags & UndoInfoFlags.Cluster) == 0)
 					continue;
 
-				this.undoList.RemoveAt(lp);
+				// The whole oldest group goes, up to the next group's Cluster item.
+				do this.undoList.RemoveAt(lp);
+				while ((this.undoList[lp].Flags & UndoInfoFlags.Cluster) == 0);
 				this.undoCount--;
 				break;
 			}

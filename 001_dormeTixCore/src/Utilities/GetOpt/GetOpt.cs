@@ -205,7 +205,6 @@ public class GetOpt
 						if (++this.Index >= this.args.Length)
 						{
 							this.Error(this.ProgramName + ": option `--" + option.Name + "' requires an argument\n");
-							this.Index++;
 							this.OptionChar = ':';
 							return;
 						}
@@ -235,6 +234,7 @@ public class GetOpt
 			this.Error(this.ProgramName + ": unrecognized option `--" + name + "'\n");
 
 		// '?' reports an unknown or ambiguous name, and ':' reports a missing argument.
+		this.Index++;
 		this.OptionChar = '?';
 	}
 
