@@ -2,6 +2,7 @@
 # Builds the library, the manager, the stand-ins and the tests.
 #   ./build.sh        build everything
 #   ./build.sh test   build everything, then run every test under Mono (xvfb-run gives WinForms a display)
+#                     and the library's example (examples/CsvReport)
 set -euo pipefail
 cd "$(dirname "$0")"
 
@@ -13,4 +14,5 @@ if [ "${1:-}" = "test" ]; then
     packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
     xvfb-run -a mono "$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" \
         tests/*/bin/Release/net48/*.Tests.dll -parallel none -noshadow
+    mono examples/CsvReport/bin/Release/net48/CsvReport.exe -v examples/CsvReport/sample.csv
 fi
