@@ -63,7 +63,11 @@ public class CollectionTests
 		object kept = new();
 		WeakReferenceList<object> list = new();
 		list.Add(kept);
-		AddGarbage(list);
+		// Added from a thread that has ended, so no stale stack slot keeps them alive under Mono's
+		// conservative stack scan.
+		Thread thread = new(() => AddGarbage(list));
+		thread.Start();
+		thread.Join();
 		GC.Collect();
 		GC.WaitForPendingFinalizers();
 
