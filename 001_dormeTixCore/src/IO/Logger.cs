@@ -11,7 +11,7 @@ namespace dormeTix.Core.IO;
 /// <summary>
 /// ログを出力する機能を提供します。
 /// </summary>
-public sealed class Logger : ILoggerWritable, IDisposable
+public sealed class Logger : ILoggerWritable, ILog, IDisposable
 {
     /// <summary>初期化が完了したかどうかを取得します。</summary>
     private bool initialized;

@@ -1,4 +1,4 @@
-using DioVISTAMgrLib.IO.Loggers;
+using static DioVISTAMgrLib.IO.Loggers;
 using DioVISTAMgrLib.Utilities;
 using Microsoft.Win32;
 using System;

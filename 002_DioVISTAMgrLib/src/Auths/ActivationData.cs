@@ -1,5 +1,5 @@
 using System;
-using DioVISTAMgrLib.IO.Loggers;
+using static DioVISTAMgrLib.IO.Loggers;
 using DioVISTAMgrLib.Utilities;
 using WebLicenseLib.Auths;
 using WebLicenseLib.Models;

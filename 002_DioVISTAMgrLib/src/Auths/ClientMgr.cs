@@ -1,5 +1,5 @@
 using DioVISTAMgrLib.Configurations;
-using DioVISTAMgrLib.IO.Loggers;
+using static DioVISTAMgrLib.IO.Loggers;
 using DioVISTAMgrLib.Tasks;
 using DioVISTAMgrLib.Utilities;
 using dormeTix.Core.Extensions;

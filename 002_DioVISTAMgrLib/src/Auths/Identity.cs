@@ -5,7 +5,7 @@ using System.Text.Json;
 using System.Threading.Tasks;
 using dormeTix.Core.IO;
 using Microsoft.Identity.Client;
-using DioVISTAMgrLib.IO.Loggers;
+using static DioVISTAMgrLib.IO.Loggers;
 using DioVISTAMgrLib.Net;
 using DioVISTAMgrLib.Utilities;
 using LogLevel = Microsoft.Identity.Client.LogLevel;
@@ -54,7 +54,7 @@ namespace DioVISTAMgrLib.Auths
             var ll = level switch
             {
                 LogLevel.Error => dormeTix.Core.IO.LogLevel.Error,
-                LogLevel.Verbose => dormeTix.Core.IO.LogLevel.Verbose,
+                LogLevel.Verbose => dormeTix.Core.IO.LogLevel.Debug,
                 LogLevel.Info => dormeTix.Core.IO.LogLevel.Info,
                 LogLevel.Warning => dormeTix.Core.IO.LogLevel.Warning,
                 _ => dormeTix.Core.IO.LogLevel.Info,

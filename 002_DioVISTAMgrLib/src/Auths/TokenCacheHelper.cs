@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Security.Cryptography;
 using Microsoft.Identity.Client;
-using DioVISTAMgrLib.IO.Loggers;
+using static DioVISTAMgrLib.IO.Loggers;
 
 namespace DioVISTAMgrLib.Auths
 {

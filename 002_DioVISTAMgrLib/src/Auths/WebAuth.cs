@@ -11,7 +11,7 @@ using System.Xml.Serialization;
 using WebLicenseLib.Auths;
 using WebLicenseLib.Models;
 using DioVISTAMgrLib.IO;
-using DioVISTAMgrLib.IO.Loggers;
+using static DioVISTAMgrLib.IO.Loggers;
 using DioVISTAMgrLib.Net;
 using DioVISTAMgrLib.Utilities;
 

@@ -17,6 +17,8 @@ internal static class Loggers
     public static void Initialize(LoggerConfigurationSection confSection)
     {
         AppLog = LoggerFactory.CreateFactory(confSection)?["appLog"] ?? Empty;
+        // Logging.AppLog writes to the same configured logger.
+        Logging.AppLog.Instance = AppLog;
 
         Preference.Logger = AppLog;
     }

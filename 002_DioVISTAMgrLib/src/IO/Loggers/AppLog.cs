@@ -3,7 +3,7 @@ using System;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 
-namespace DioVISTAMgrLib.IO.Loggers {
+namespace DioVISTAMgrLib.IO.Logging {
     /// <summary>
     /// アプリケーション 動作ログ クラス
     /// </summary>
