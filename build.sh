@@ -11,5 +11,5 @@ dotnet build DioVISTAMgr.sln -c Release -nologo -v q
 if [ "${1:-}" = "test" ]; then
     packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
     xvfb-run -a mono "$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" \
-        tests/*/bin/Release/net48/*.Tests.dll -parallel none
+        tests/*/bin/Release/net48/*.Tests.dll -parallel none -noshadow
 fi

@@ -15,6 +15,9 @@ namespace LicenseServer
     {
         private readonly HttpListener listener = new HttpListener();
 
+        /// <summary>Raised for each request with its path and query, and the reply sent.</summary>
+        public event Action<string, string>? Received;
+
         public RefusingLicenseServer(int port)
         {
             listener.Prefixes.Add($"http://127.0.0.1:{port}/");
@@ -43,7 +46,7 @@ namespace LicenseServer
             }
         }
 
-        private static void Reply(HttpListenerContext context)
+        private void Reply(HttpListenerContext context)
         {
             var path = context.Request.Url.AbsolutePath;
             object? reply = path switch
@@ -53,7 +56,7 @@ namespace LicenseServer
                 "/activate/" => new ActivateResult { Status = ServerStatus.Unauthorized },
                 _ => null,
             };
-            Console.WriteLine($"{DateTime.Now:s} {context.Request.HttpMethod} {path} -> {(reply == null ? "404" : "Unauthorized")}");
+            Received?.Invoke(context.Request.Url.PathAndQuery, reply == null ? "404" : "Unauthorized");
             using var response = context.Response;
             if (reply == null)
             {
@@ -80,6 +83,7 @@ namespace LicenseServer
                 return 2;
             }
             using var server = new RefusingLicenseServer(port);
+            server.Received += (request, reply) => Console.WriteLine($"{DateTime.Now:s} {request.Split('?')[0]} -> {reply}");
             Console.WriteLine($"Licence server stand-in (refuses every key) on http://127.0.0.1:{port}/");
             System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
             return 0;

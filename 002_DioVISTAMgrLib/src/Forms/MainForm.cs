@@ -91,5 +91,6 @@ public partial class MainForm : Form
         this.Mutex = null;
 
         this.ClientMgr?.StopProcess();
+        this.ClientMgr?.Dispose();
     }
 }

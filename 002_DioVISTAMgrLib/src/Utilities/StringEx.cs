@@ -7,7 +7,7 @@ internal static class StringEx
     /// <summary>
     /// Because of NotNullWhen(false), the compiler treats s as non-null once this returns false.
     /// </summary>
-    public static bool IsNullOrEmpty([NotNullWhen(false)] string? s)
+    public static bool IsNullOrEmpty([NotNullWhen(false)] this string? s)
     {
         return string.IsNullOrEmpty(s);
     }
