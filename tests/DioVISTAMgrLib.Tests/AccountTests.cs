@@ -14,18 +14,19 @@ public class AccountTests
         {
             var account = new Account
             {
-                LicenseKey = "K5",
-                LicenseKeyHistiries = Enumerable.Range(0, 12).Select(i => "K" + i).ToArray(),
+                LicenseKey = "K-5",
+                LicenseKeyHistiries = Enumerable.Range(0, 12).Select(i => "K-" + i).ToArray(),
             };
             account.UpdateObjectId("oid-1");
             account.ActiveToken = "token-1";
             account.Save();
-            Assert.DoesNotContain("K5", File.ReadAllText(file));
+            // Base64 has no '-': the keys and token never show in clear.
+            Assert.DoesNotContain("K-", File.ReadAllText(file));
             Assert.DoesNotContain("token-1", File.ReadAllText(file));
 
             var loaded = Account.Load();
-            Assert.Equal(new[] { "K5", "K0", "K1", "K2", "K3", "K4", "K6", "K7", "K8", "K9" }, loaded.LicenseKeyHistiries);
-            Assert.Equal("K5", loaded.LicenseKey);
+            Assert.Equal(new[] { "K-5", "K-0", "K-1", "K-2", "K-3", "K-4", "K-6", "K-7", "K-8", "K-9" }, loaded.LicenseKeyHistiries);
+            Assert.Equal("K-5", loaded.LicenseKey);
             loaded.UpdateObjectId("oid-1");
             Assert.Equal("token-1", loaded.ActiveToken);
             loaded.UpdateObjectId("oid-2");
