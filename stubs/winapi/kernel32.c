@@ -369,3 +369,22 @@ BOOL CreateHardLinkW(const WCHAR *fileName, const WCHAR *existingFileName, void 
         set_last_error(err);
     return !err;
 }
+
+/* ---- GetCurrentThreadId (DioVISTAMgrLib NativeMethods): the kernel's id of the calling thread ---- */
+
+#include <sys/syscall.h>
+
+DWORD GetCurrentThreadId(void)
+{
+    return (DWORD)syscall(SYS_gettid);
+}
+
+/* ---- GetTickCount64 (DioVISTAMgrLib NativeMethods): milliseconds since the system started,
+ * monotonic, counting suspend like Windows' tick count ---- */
+
+uint64_t GetTickCount64(void)
+{
+    struct timespec ts;
+    clock_gettime(CLOCK_BOOTTIME, &ts);
+    return (uint64_t)ts.tv_sec * 1000u + (uint64_t)(ts.tv_nsec / 1000000);
+}
