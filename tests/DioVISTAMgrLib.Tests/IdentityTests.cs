@@ -34,7 +34,7 @@ public class IdentityTests
     /// <summary>An application as Identity builds it, talking to the test's token endpoint, its cache kept by TokenCacheHelper.</summary>
     private static IPublicClientApplication NewApp(TokenEndpoint endpoint)
     {
-        var app = PublicClientApplicationBuilder.Create("YOUR_CLIENT_ID")
+        var app = PublicClientApplicationBuilder.Create(AzureAdB2c.ClientId)
             .WithHttpClientFactory(endpoint)
             .WithB2CAuthority(AzureAdB2c.AuthoritySignInDefault)
             .WithRedirectUri(AzureAdB2c.RedirectUri)

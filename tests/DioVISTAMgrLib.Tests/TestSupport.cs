@@ -24,7 +24,7 @@ internal static class TestSupport
 
     /// <summary>
     /// Also: Account and the token cache keep their files under LocalApplicationData; the test
-    /// process gets a temp folder for it, set before those classes first load, removed at exit.
+    /// process gets a temp folder for it, set before those classes first load, removed at the end.
     /// </summary>
     [System.Runtime.CompilerServices.ModuleInitializer]
     internal static void Initialize()
@@ -32,7 +32,10 @@ internal static class TestSupport
         var home = Path.Combine(Path.GetTempPath(), "diovistamgr-tests-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(home);
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
-        AppDomain.CurrentDomain.ProcessExit += (s, e) => Directory.Delete(home, true);
+        // xunit runs the tests in an AppDomain of their own, which is unloaded before the process exits.
+        EventHandler remove = (s, e) => { if (Directory.Exists(home)) Directory.Delete(home, true); };
+        AppDomain.CurrentDomain.ProcessExit += remove;
+        AppDomain.CurrentDomain.DomainUnload += remove;
 
         var ready = new ManualResetEventSlim();
         var thread = new Thread(() =>

@@ -34,7 +34,7 @@ namespace DioVISTAMgrLib.Auths
             // The HTTP factory is created before the builder because MSAL sends all of its
             // requests through it, including proxy handling.
             var factory = await HttpClientWithProxyFactory.Create(owner, AzureAdB2c.RedirectUri, null);
-            _clientApp = PublicClientApplicationBuilder.Create("YOUR_CLIENT_ID")
+            _clientApp = PublicClientApplicationBuilder.Create(AzureAdB2c.ClientId)
                 .WithHttpClientFactory(factory)
                 .WithB2CAuthority(AzureAdB2c.AuthoritySignInDefault)
                 .WithRedirectUri(AzureAdB2c.RedirectUri)
