@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.IO.Compression;
-using dormeTix.Core.Utilities;
 
 namespace dormeTix.Core.IO.DataSources;
 
@@ -20,35 +19,6 @@ public class ZipDataSource : DataSourceBase
 	public override bool Reloadable => baseDataSource?.Reloadable ?? false;
 
 	#endregion
-
-	public ZipDataSource(string location, params object[] args)
-	{
-		var parser = new BaseDataSourceParameterParser(location);
-		ParameterHelper.ParseParameters(parser, args, 0);
-
-		if (string.IsNullOrEmpty(parser.BaseDataSource))
-		{
-			baseDataSource = new DataSource(location);
-		}
-		else
-		{
-			baseDataSource = Utility.CreateInstance<IDataSource>(parser.BaseDataSource, parser.Args.ToArray());
-		}
-	}
-
-	public ZipDataSource(ICreateDataSourceContext context)
-	{
-		var parser = new BaseDataSourceParameterParser(context.Arg0);
-		ParameterHelper.ParseParameters(parser, context.Args, 1);
-		if (string.IsNullOrEmpty(parser.BaseDataSource))
-		{
-			baseDataSource = context.Create(context.Args);
-		}
-		else
-		{
-			baseDataSource = Utility.CreateInstance<IDataSource>(parser.BaseDataSource, parser.Args.ToArray());
-		}
-	}
 
 	public ZipDataSource(IDataSource baseDataSource)
 	{
