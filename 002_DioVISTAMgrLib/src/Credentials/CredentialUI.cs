@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Net;
 using System.Runtime.InteropServices;
 using System.Text;
 
@@ -18,7 +19,7 @@ namespace DioVISTAMgrLib.Credentials
         /// <summary>
         /// Returns null when the user cancels the dialog.
         /// </summary>
-        public static PromptResult? Prompt(PromptOption option)
+        public static NetworkCredential? Prompt(PromptOption option)
         {
             var uiInfo = new CREDUI_INFO()
             {
@@ -57,7 +58,7 @@ namespace DioVISTAMgrLib.Credentials
                 }
 
                 // A generic credential keeps the whole name as typed in the user name.
-                return new PromptResult(userName.ToString(), password.ToString());
+                return new NetworkCredential(userName.ToString(), password.ToString());
             }
             finally
             {
