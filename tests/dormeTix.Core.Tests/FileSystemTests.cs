@@ -173,6 +173,20 @@ public class FileSystemTests : IDisposable
     }
 
     [Fact]
+    public void BinaryFileOutputStreamWritesAndDisposesOnce()
+    {
+        var f = P("records.bin");
+        using (var o = new BinaryFileOutputStream(f))
+        {
+            o.WriteBytes(new byte[] { 1, 2, 3 });
+            o.WriteStruct(new[] { 0x0504 });
+        }
+        using var i = new BinaryFileInputStream(f);
+        Assert.Equal(new byte[] { 1, 2, 3 }, i.ReadBytes(3));
+        Assert.Equal(0x0504, i.ReadStruct<int>());
+    }
+
+    [Fact]
     public void LockedFileIsRetriedAsTheSettingsSay()
     {
         var f = Write(P("locked.txt"), "L");

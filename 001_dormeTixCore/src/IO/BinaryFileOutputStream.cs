@@ -41,13 +41,13 @@ namespace dormeTix.Core.IO
 
 
         /// <summary>
-        /// Disposing the writer flushes it and closes this stream. base.Dispose then finishes the
-        /// FileStream cleanup.
+        /// The writer is flushed, not disposed: disposing it would close this stream and so call
+        /// Dispose again. base.Dispose then finishes the FileStream cleanup.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
             if (disposing)
-                bwriter.Dispose();
+                bwriter.Flush();
             base.Dispose(disposing);
         }
 
