@@ -8,6 +8,7 @@ using dormeTix.Core.Configurations;
 using dormeTix.Core.Exceptions;
 using dormeTix.Core.IO;
 using dormeTix.Core.IO.DataSources;
+using dormeTix.Core.Transactions;
 
 using Xunit;
 
@@ -72,6 +73,27 @@ public class DataSourceTests : IDisposable
         Assert.False(File.Exists(file + ".lock"));
         Assert.True(second.Lock());
         second.Close();
+    }
+
+    [Fact]
+    public void FolderSourceRollbackRemovesNewKeyOfHalfDoneCommit()
+    {
+        var beta = Path.Combine(dir, "beta.txt");
+        File.WriteAllText(beta, "old");
+        var source = Create(dir);
+        source.BeginTransaction(new BackupFolderTransactionSetting());
+        foreach (var key in new[] { "eta.txt", "beta.txt" })
+        {
+            Assert.True(source.Lock(key));
+            Write(source, "new", key);
+        }
+        // eta.txt is moved in place before beta.txt's move fails.
+        File.Delete(beta + ".tmp");
+        Assert.Throws<FileNotFoundException>(() => source.CommitTransaction());
+        source.RollbackTransaction();
+        source.Close();
+        Assert.Equal(new[] { "beta.txt" }, Directory.GetFileSystemEntries(dir).Select(Path.GetFileName));
+        Assert.Equal("old", File.ReadAllText(beta));
     }
 
     [Fact]

@@ -9,14 +9,15 @@ namespace dormeTix.Core.Transactions;
 
 /// <summary>
 /// Before a data file is first written, its original is copied into a backup folder beside the
-/// data. A rolled back key gets its original copied back, which also repairs a commit that stopped
-/// half way. When the transaction finishes (or the setting is disposed) the folder is deleted.
+/// data. A rolled back key gets its original copied back, or is removed when it had none, which
+/// also repairs a commit that stopped half way. When the transaction finishes (or the setting is
+/// disposed) the folder is deleted.
 /// </summary>
 public class BackupFolderTransactionSetting : ITransactionSetting, IDisposable
 {
     private DataSource? dataSource;
     private string? backupPath;
-    private readonly Dictionary<NullableKey<object>, string> backupFiles = new();
+    private readonly Dictionary<NullableKey<object>, string?> backupFiles = new();
 
     private DataSource Source
     {
@@ -40,9 +41,14 @@ public class BackupFolderTransactionSetting : ITransactionSetting, IDisposable
     public void Backup(object dataKey)
     {
         var file = Source.ToFilename(dataKey);
-        // Nothing to keep for a new file, and a key is backed up once.
-        if (!File.Exists(file) || backupFiles.ContainsKey(dataKey))
+        // A key is backed up once; a new file has no original (null), so a rollback removes it.
+        if (backupFiles.ContainsKey(dataKey))
         {
+            return;
+        }
+        if (!File.Exists(file))
+        {
+            backupFiles.Add(dataKey, null);
             return;
         }
 
@@ -68,7 +74,14 @@ public class BackupFolderTransactionSetting : ITransactionSetting, IDisposable
         var file = Source.ToFilename(dataKey);
         if (backupFiles.TryGetValue(dataKey, out var backupFile))
         {
-            FileSystem.Copy(backupFile, file, true);
+            if (backupFile == null)
+            {
+                FileSystem.Delete(file);
+            }
+            else
+            {
+                FileSystem.Copy(backupFile, file, true);
+            }
         }
     }
 
