@@ -24,12 +24,23 @@ public class ConfigurationTests
         public Encoding Encoding => (Encoding)this["encoding"];
     }
 
+    public class PlotterSection : ConfigurationSectionBase
+    {
+        [ConfigurationProperty("retries")]
+        [IntegerProperty("value", MinValue = 0, MaxValue = 10)]
+        public IntegerConfigurationElement Retries => (IntegerConfigurationElement)this["retries"];
+
+        [ConfigurationProperty("title")]
+        [StringProperty("text", MaxLength = 8)]
+        public StringConfigurationElement Title => (StringConfigurationElement)this["title"];
+    }
+
     /// <summary>Opens a section written in an application configuration file, as the program does.</summary>
     private static T OpenSection<T>(string name, string xml) where T : ConfigurationSection
     {
         var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".config");
         File.WriteAllText(path, "<?xml version=\"1.0\"?><configuration><configSections><section name=\"" + name
-            + "\" type=\"" + typeof(T).FullName + ", dormeTix.Core\" /></configSections>" + xml + "</configuration>");
+            + "\" type=\"" + typeof(T).AssemblyQualifiedName + "\" /></configSections>" + xml + "</configuration>");
         try
         {
             var configuration = ConfigurationManager.OpenMappedExeConfiguration(
@@ -97,6 +108,14 @@ public class ConfigurationTests
         Assert.Equal(new[] { 80, 8000, 8099 }, new[] { 79, 80, 81, 7999, 8000, 8099, 8100 }.Where(items["http"].Contains));
         Assert.Equal(new[] { -10, -1, 0 }, new[] { -11, -10, -1, 0, 1 }.Where(items["low"].Contains));
         Assert.Equal("80,8000-8099", items["http"].ToString());
+    }
+
+    [Fact]
+    public void SingleValueElementsReadOnFirstLoad()
+    {
+        var section = OpenSection<PlotterSection>("plotter", @"<plotter><retries value=""3"" /><title text=""plot"" /></plotter>");
+        Assert.Equal((3, "plot"), (section.Retries.Value, section.Title.Value));
+        Assert.Throws<ConfigurationErrorsException>(() => OpenSection<PlotterSection>("plotter", @"<plotter><retries value=""11"" /></plotter>"));
     }
 
     [Fact]

@@ -16,6 +16,13 @@ namespace dormeTix.Core.Configurations
             // property's attributes before any values are read.
             foreach (var property in GetType().GetProperties())
             {
+                // Mono takes an element's property list when it makes the element, so Init runs
+                // first on an instance of its own: what it adds to the type's properties is then
+                // in the list of the element that the section makes below.
+                if (typeof(CustomConfigurationElement).IsAssignableFrom(property.PropertyType))
+                {
+                    ((CustomConfigurationElement)Activator.CreateInstance(property.PropertyType)).Init(property.GetCustomAttributes(false));
+                }
                 if (property.GetValue(this, null) is CustomConfigurationElement element)
                 {
                     element.Init(property.GetCustomAttributes(false));
