@@ -60,6 +60,14 @@ public class ValidationTests
     }
 
     [Fact]
+    public void PropertiesRangeValidatorTakesAStructThatIsNotComparable()
+    {
+        var size = new PropertiesRangeValidatorAttribute(typeof(Size), new[] { "Width", "Height" }, "1, 1", "10, 20").ValidatorInstance;
+        size.Validate(new Size(5, 5));
+        Rejects(size, new Size(5, 30), "{Width=1, Height=1}", "{Width=10, Height=20}");
+    }
+
+    [Fact]
     public void ArrayAndCollectionValidatorsAcceptAndReject()
     {
         var array = new ArrayValidatorAttribute(ValidateArrayOption.Unique | ValidateArrayOption.RejectZero | ValidateArrayOption.RejectNegativeNumber).ValidatorInstance;

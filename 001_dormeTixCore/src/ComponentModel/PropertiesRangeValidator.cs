@@ -18,6 +18,18 @@ namespace dormeTix.Core.ComponentModel {
             this.PropertyNames = propertyNames;
         }
 
+        /// <summary>Orders objects property by property: the first non-zero <see cref="ValueRangeValidator.Compare"/> result is returned, so later properties only break ties. If all are equal, the result is 0.</summary>
+        /// <exception cref="InvalidOperationException">プロパティが見つからない。</exception>
+        public override int CompareOperands(object x, object y) {
+            foreach (var propertyName in this.PropertyNames) {
+                var info = this.ElementType.GetProperty(propertyName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.GetField | BindingFlags.GetProperty);
+                if (info is null) { throw new InvalidOperationException(string.Format(CultureInfo.CurrentCulture, Resources.PropertyNotFound, this.ElementType.FullName, propertyName)); }
+                var result = base.Compare(info.GetValue(x), info.GetValue(y));
+                if (result != 0) { return result; }
+            }
+            return 0;
+        }
+
         /// <summary>Validates that the specified values do not exceed the specified maximum and minimum values for all specified sub-properties.</summary>
         /// <param name="obj">A value of type <see cref="Object"/> that represents an object to compare.</param>
         /// <param name="minVal">A value of type <see cref="Object"/> that represents the minimum value.</param>
