@@ -123,4 +123,14 @@ public class CollectionTests
 		Assert.Equal(["2,1", "1,3", "2,3"], new EnumeratorCombinator<int>(sets, (a, b) => a == b).Select(c => string.Join(",", c)));
 		Assert.Empty(new EnumeratorCombinator<int>([[1], []]));
 	}
+
+	[Fact]
+	public void EnumeratorCombinatorCarriesWhenNoLowerValueIsUnique()
+	{
+		static string[] Unique(string[][] sets) => new EnumeratorCombinator<string>(sets, (x, y) => x == y).Select(c => string.Join(",", c)).ToArray();
+		// Restarting position 0 finds nothing unique against "a", so position 1 moves on to "c".
+		Assert.Equal(["a,b", "a,c"], Unique([["a"], ["b", "a", "c"]]));
+		// Priming position 1 finds nothing unique against "a", so position 2 moves on to "c".
+		Assert.Equal(["b,a,c"], Unique([["a", "b"], ["a"], ["a", "c"]]));
+	}
 }

@@ -161,10 +161,17 @@ namespace dormeTix.Core.Algorithms
 
                 while (levels > 0)
                 {
-                    // If any sequence is empty, or cannot give a unique value, there are no
-                    // combinations at all.
+                    // A position that runs out starts again and carries the next higher one. When
+                    // the last position runs out, there are no combinations at all.
                     if (!enumerators[levels].MoveNext())
-                        { empty = true; return; }
+                    {
+                        if (levels == enumerables.Length - 1)
+                            { empty = true; return; }
+                        enumerators[levels].Dispose();
+                        enumerators[levels] = enumerables[levels].GetEnumerator();
+                        levels++;
+                        continue;
+                    }
 
                     currentVals[levels] = enumerators[levels].Current;
 
@@ -214,8 +221,10 @@ namespace dormeTix.Core.Algorithms
                     }
 
                     // Every lower position is restarted from the beginning, higher ones first, so
-                    // each uniqueness check sees the final values above it.
-                    while (--i >= 0)
+                    // each uniqueness check sees the final values above it. A position with no
+                    // value unique against those above carries the next higher position.
+                    var restarted = true;
+                    while (restarted && --i >= 0)
                     {
                         enumerators[i].Dispose();
                         enumerators[i] = enumerables[i].GetEnumerator();
@@ -223,12 +232,18 @@ namespace dormeTix.Core.Algorithms
                         {
                             if (!enumerators[i].MoveNext())
                             {
-                                empty = true;
-                                return false;
+                                restarted = false;
+                                break;
                             }
                             currentVals![i] = enumerators[i].Current;
                         }
                         while (equalityComparison != null && !IsUnique(i));
+                    }
+
+                    if (!restarted)
+                    {
+                        i++;
+                        continue;
                     }
 
                     // A new array is built for each result, so callers can keep it after the next
