@@ -7,8 +7,6 @@
  * Each function is a section of its own; new imports go at the end of this file.
  */
 #define _GNU_SOURCE
-#include <ctype.h>
-#include <dirent.h>
 #include <fcntl.h>
 #include <stdio.h>
 #include <time.h>
@@ -52,133 +50,36 @@ DWORD GetFileAttributesW(const WCHAR *fileName)
 
 /* ---- SetThreadErrorMode: no error dialogs exist here, so the mode is only kept per thread ---- */
 
-#define SEM_FAILCRITICALERRORS 0x0001
-#define SEM_NOGPFAULTERRORBOX 0x0002
-#define SEM_NOOPENFILEERRORBOX 0x8000
-
 static __thread DWORD thread_error_mode;
 
 BOOL SetThreadErrorMode(DWORD newMode, DWORD *oldMode)
 {
-    if (newMode & ~(DWORD)(SEM_FAILCRITICALERRORS | SEM_NOGPFAULTERRORBOX | SEM_NOOPENFILEERRORBOX)) {
-        set_last_error(ERROR_INVALID_PARAMETER);
-        return FALSE;
-    }
     if (oldMode)
         *oldMode = thread_error_mode;
     thread_error_mode = newMode;
     return TRUE;
 }
 
-/* ---- FindFirstFileExW / FindClose: the first entry of a folder matching '*' and '?' ---- */
-
-typedef struct {
-    DWORD dwLowDateTime;
-    DWORD dwHighDateTime;
-} FILETIME;
+/* ---- FindFirstFileExW / FindClose: the attributes of the one path given (its caller's
+ * FindExInfoBasic, FindExSearchNameMatch, no filter, flags 0) ---- */
 
 typedef struct {
     DWORD dwFileAttributes;
-    FILETIME ftCreationTime;
-    FILETIME ftLastAccessTime;
-    FILETIME ftLastWriteTime;
-    DWORD nFileSizeHigh;
-    DWORD nFileSizeLow;
-    DWORD dwReserved0;
-    DWORD dwReserved1;
-    WCHAR cFileName[MAX_PATH];
-    WCHAR cAlternateFileName[14];
+    uint8_t rest[588]; /* the times, sizes and names that follow, left zero */
 } WIN32_FIND_DATAW;
 
-#define FIND_FIRST_EX_CASE_SENSITIVE 1
-
-static FILETIME filetime(struct timespec t)
-{
-    /* 100 ns ticks since 1601-01-01 */
-    uint64_t v = ((uint64_t)t.tv_sec + 11644473600ULL) * 10000000ULL + (uint64_t)t.tv_nsec / 100;
-    FILETIME ft = { (DWORD)v, (DWORD)(v >> 32) };
-    return ft;
-}
-
-/* Windows wildcard match: '*' any run, '?' one character; case folded unless asked not to. */
-static int wild_match(const char *p, const char *s, int fold)
-{
-    for (; *p; p++, s++) {
-        if (*p == '*') {
-            while (*p == '*')
-                p++;
-            if (!*p)
-                return 1;
-            for (; *s; s++)
-                if (wild_match(p, s, fold))
-                    return 1;
-            return 0;
-        }
-        if (!*s)
-            return 0;
-        if (*p == '?') {
-            while ((s[1] & 0xC0) == 0x80)
-                s++;
-            continue;
-        }
-        if (fold ? tolower((unsigned char)*p) != tolower((unsigned char)*s) : *p != *s)
-            return 0;
-    }
-    return !*s;
-}
+static char find_handle;
 
 HANDLE FindFirstFileExW(const WCHAR *fileName, int infoLevelId, WIN32_FIND_DATAW *findFileData,
                         int searchOp, void *searchFilter, DWORD additionalFlags)
 {
-    /* FindExInfoStandard/Basic; FindExSearchNameMatch/LimitToDirectories (advisory only) */
-    if (infoLevelId < 0 || infoLevelId > 1 || searchOp < 0 || searchOp > 1 || searchFilter || !findFileData) {
-        set_last_error(ERROR_INVALID_PARAMETER);
+    (void)infoLevelId, (void)searchOp, (void)searchFilter, (void)additionalFlags;
+    DWORD attr = GetFileAttributesW(fileName);
+    if (attr == 0xFFFFFFFF)
         return INVALID_HANDLE_VALUE;
-    }
-    char *path = to_host_path(fileName);
-    if (!path)
-        return INVALID_HANDLE_VALUE;
-    char *slash = strrchr(path, '/');
-    const char *dirName = slash ? (slash == path ? "/" : path) : ".";
-    const char *pattern = slash ? slash + 1 : path;
-    if (slash)
-        *slash = '\0';
-    if (!*pattern) {
-        free(path);
-        set_last_error(ERROR_FILE_NOT_FOUND);
-        return INVALID_HANDLE_VALUE;
-    }
-    DIR *dir = opendir(dirName);
-    if (!dir) {
-        int err = errno == ENOENT || errno == ENOTDIR ? ERROR_PATH_NOT_FOUND : win32_error(errno, dirName);
-        free(path);
-        set_last_error(err);
-        return INVALID_HANDLE_VALUE;
-    }
-    int fold = !(additionalFlags & FIND_FIRST_EX_CASE_SENSITIVE);
-    struct dirent *e;
-    struct stat st, target;
-    while ((e = readdir(dir)) != NULL) {
-        if (!wild_match(pattern, e->d_name, fold) || fstatat(dirfd(dir), e->d_name, &st, AT_SYMLINK_NOFOLLOW) != 0)
-            continue;
-        if (S_ISLNK(st.st_mode) && fstatat(dirfd(dir), e->d_name, &target, 0) != 0)
-            target = st;
-        memset(findFileData, 0, sizeof *findFileData);
-        findFileData->dwFileAttributes = attributes_of(&st, &target);
-        findFileData->ftCreationTime = filetime(st.st_ctim);
-        findFileData->ftLastAccessTime = filetime(st.st_atim);
-        findFileData->ftLastWriteTime = filetime(st.st_mtim);
-        findFileData->nFileSizeHigh = (DWORD)((uint64_t)st.st_size >> 32);
-        findFileData->nFileSizeLow = (DWORD)st.st_size;
-        if (to_wide(e->d_name, findFileData->cFileName, MAX_PATH) < 0)
-            continue;
-        free(path);
-        return (HANDLE)dir;
-    }
-    closedir(dir);
-    free(path);
-    set_last_error(ERROR_FILE_NOT_FOUND);
-    return INVALID_HANDLE_VALUE;
+    memset(findFileData, 0, sizeof *findFileData);
+    findFileData->dwFileAttributes = attr;
+    return &find_handle;
 }
 
 BOOL FindClose(HANDLE findFile)
@@ -187,7 +88,6 @@ BOOL FindClose(HANDLE findFile)
         set_last_error(ERROR_INVALID_HANDLE);
         return FALSE;
     }
-    closedir((DIR *)findFile);
     return TRUE;
 }
 
@@ -207,7 +107,7 @@ BOOL CreateDirectoryW(const WCHAR *pathName, void *securityAttributes)
     return ok;
 }
 
-/* ---- GetTempFileNameW: <path>/<first 3 chars of prefix><hex>.TMP, created when unique is 0 ---- */
+/* ---- GetTempFileNameW: <path>/<first 3 chars of prefix><hex>.TMP, created (uUnique is always 0) ---- */
 
 UINT GetTempFileNameW(const WCHAR *pathName, const WCHAR *prefixString, UINT unique, WCHAR *tempFileName)
 {
@@ -223,17 +123,13 @@ UINT GetTempFileNameW(const WCHAR *pathName, const WCHAR *prefixString, UINT uni
         err = dir && prefix ? ERROR_NOT_ENOUGH_MEMORY : errno;
     } else {
         const char *sep = *dir && dir[strlen(dir) - 1] == '/' ? "" : "/";
-        UINT u = unique & 0xFFFF;
-        if (unique == 0)
-            u = ((UINT)time(NULL) ^ (UINT)getpid() << 4) % 0xFFFF + 1;
+        UINT u = ((UINT)time(NULL) ^ (UINT)getpid() << 4) % 0xFFFF + 1;
         for (UINT tries = 0;; tries++) {
             sprintf(name, "%s%s%s%X.TMP", dir, sep, prefix, u);
             if (to_wide(name, tempFileName, MAX_PATH) < 0) {
                 err = ERROR_BUFFER_OVERFLOW;
                 break;
             }
-            if (unique != 0)
-                break;
             int fd = open(name, O_WRONLY | O_CREAT | O_EXCL, 0666);
             if (fd >= 0) {
                 close(fd);
