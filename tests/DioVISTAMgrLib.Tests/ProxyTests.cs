@@ -167,7 +167,7 @@ public sealed class ProxyTests : IDisposable
         }
 
         var a = Credential.Read("DioVISTA:a:1", Type.Generic)!;
-        Assert.Equal(("user DioVISTA:a:1", "second", Persist.Enterprise), (a.UserName, a.Password, a.Persist));
+        Assert.Equal(("user DioVISTA:a:1", "second"), (a.UserName, a.Password));
         Assert.Equal("パスワード", Credential.Read("DioVISTA:b:2", Type.Generic)!.Password);
         Assert.Null(Credential.Read("DioVISTA:c:3", Type.Generic));
     }

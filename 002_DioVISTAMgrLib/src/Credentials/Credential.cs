@@ -97,15 +97,9 @@ namespace DioVISTAMgrLib.Credentials
                     Marshal.Copy(credential.CredentialBlob, blob, 0, blob.Length);
                 }
 
-                long lastWritten = ((long)credential.LastWritten.dwHighDateTime << 32) | (uint)credential.LastWritten.dwLowDateTime;
-
                 return new Credential(credential.TargetName)
                 {
-                    Flags = credential.Flags,
-                    Type = credential.Type,
-                    LastWrittenUtc = DateTime.FromFileTimeUtc(lastWritten),
                     Password = Encoding.Unicode.GetString(blob),
-                    Persist = credential.Persist,
                     UserName = credential.UserName,
                 };
             }
