@@ -3,33 +3,23 @@
  * (the Windows credential manager can't be had here).
  *
  * Credentials are really stored, in one file: the path that the environment variable
- * WINAPI_CREDENTIALS_FILE gives, else ~/.winapi-credentials. Each record keeps Flags, Type,
- * Persist, LastWritten (set to the time of writing, as Windows does), TargetName, UserName and
- * the credential blob; Comment, TargetAlias and attributes are not kept. Every Persist value is
- * kept in the file alike. A target name matches whatever its ASCII case. Strings are UTF-16
- * (WCHAR) as on Windows; errors are given in errno as Win32 codes (Mono's SetLastError reads it).
+ * WINAPI_CREDENTIALS_FILE gives, else ~/.winapi-credentials. Each record keeps the exact
+ * TargetName, the UserName and the credential blob, which is what the caller writes and reads
+ * back; a target name is found as written. Strings are UTF-16 (WCHAR) as on Windows; errors are
+ * given in errno as Win32 codes (Mono's SetLastError reads it).
  */
-#include <errno.h>
-#include <stdint.h>
 #include <stdio.h>
-#include <stdlib.h>
-#include <string.h>
-#include <time.h>
 #include <fcntl.h>
 #include <unistd.h>
 
-typedef uint16_t WCHAR;
-typedef uint32_t DWORD;
-typedef int BOOL;
-
-typedef struct { DWORD dwLowDateTime, dwHighDateTime; } FILETIME;
+#include "winapi.h"
 
 typedef struct {
     DWORD Flags;
     DWORD Type;
     WCHAR *TargetName;
     WCHAR *Comment;
-    FILETIME LastWritten;
+    DWORD LastWritten[2]; /* FILETIME, not kept */
     DWORD CredentialBlobSize;
     uint8_t *CredentialBlob;
     DWORD Persist;
@@ -39,21 +29,18 @@ typedef struct {
     WCHAR *UserName;
 } CREDENTIALW;
 
-#define ERROR_INVALID_DATA 13
 #define ERROR_WRITE_FAULT 29
-#define ERROR_INVALID_PARAMETER 87
 #define ERROR_NOT_FOUND 1168
 
 /* One record in the file: this header, then the target name and user name (UTF-16, no NUL) and
- * the blob, padded to a multiple of 8 bytes so that the next header is aligned. */
+ * the blob, padded to a multiple of 4 bytes so that the next header is aligned. */
 typedef struct {
-    DWORD flags, type, persist, target_len, user_len, blob_size;
-    uint64_t last_written;
+    DWORD target_len, user_len, blob_size;
 } record;
 
 static size_t record_size(const record *r)
 {
-    return (sizeof *r + ((size_t)r->target_len + r->user_len) * sizeof(WCHAR) + r->blob_size + 7) & ~(size_t)7;
+    return (sizeof *r + ((size_t)r->target_len + r->user_len) * sizeof(WCHAR) + r->blob_size + 3) & ~(size_t)3;
 }
 
 static const char *store_path(char *buf, size_t size)
@@ -80,50 +67,21 @@ static uint8_t *load(size_t *size)
     return data;
 }
 
-static size_t wlen(const WCHAR *s)
-{
-    size_t n = 0;
-    while (s && s[n])
-        n++;
-    return n;
-}
-
-static WCHAR lower(WCHAR c)
-{
-    return c >= 'A' && c <= 'Z' ? c + 32 : c;
-}
-
-static int same_target(const WCHAR *a, size_t a_len, const WCHAR *b, size_t b_len)
-{
-    if (a_len != b_len)
-        return 0;
-    for (size_t i = 0; i < a_len; i++)
-        if (lower(a[i]) != lower(b[i]))
-            return 0;
-    return 1;
-}
-
-/* Finds the record of this target and type at or after *offset; returns it (or NULL at the end or
- * on a broken file, then errno says which) and moves *offset past it. */
+/* The record at *offset (NULL at the end), moving *offset past it. */
 static const record *next(const uint8_t *data, size_t size, size_t *offset)
 {
     const record *r;
-    if (*offset == size) {
-        errno = ERROR_NOT_FOUND;
+    if (*offset == size)
         return NULL;
-    }
     r = (const record *)(data + *offset);
-    if (size - *offset < sizeof *r || size - *offset < record_size(r)) {
-        errno = ERROR_INVALID_DATA;
-        return NULL;
-    }
     *offset += record_size(r);
     return r;
 }
 
-static int matches(const record *r, const WCHAR *target, DWORD type)
+static int matches(const record *r, const WCHAR *target)
 {
-    return r->type == type && same_target((const WCHAR *)(r + 1), r->target_len, target, wlen(target));
+    size_t len = wlen(target);
+    return r->target_len == len && memcmp(r + 1, target, len * sizeof(WCHAR)) == 0;
 }
 
 BOOL CredReadW(const WCHAR *TargetName, DWORD Type, DWORD Flags, CREDENTIALW **Credential)
@@ -131,13 +89,12 @@ BOOL CredReadW(const WCHAR *TargetName, DWORD Type, DWORD Flags, CREDENTIALW **C
     size_t size, offset = 0;
     uint8_t *data = load(&size);
     const record *r;
-    (void)Flags;
-    while ((r = next(data, size, &offset)) && !matches(r, TargetName, Type))
+    (void)Type, (void)Flags;
+    while ((r = next(data, size, &offset)) && !matches(r, TargetName))
         ;
     if (!r) {
-        int error = errno;
         free(data);
-        errno = error;
+        errno = ERROR_NOT_FOUND;
         return 0;
     }
 
@@ -145,11 +102,6 @@ BOOL CredReadW(const WCHAR *TargetName, DWORD Type, DWORD Flags, CREDENTIALW **C
     size_t target_len = r->target_len, user_len = r->user_len;
     CREDENTIALW *c = calloc(1, sizeof *c + (target_len + user_len + 2) * sizeof(WCHAR) + r->blob_size);
     const WCHAR *strings = (const WCHAR *)(r + 1);
-    c->Flags = r->flags;
-    c->Type = r->type;
-    c->Persist = r->persist;
-    c->LastWritten.dwLowDateTime = (DWORD)r->last_written;
-    c->LastWritten.dwHighDateTime = (DWORD)(r->last_written >> 32);
     c->TargetName = (WCHAR *)(c + 1);
     memcpy(c->TargetName, strings, target_len * sizeof(WCHAR));
     c->UserName = c->TargetName + target_len + 1;
@@ -164,8 +116,7 @@ BOOL CredReadW(const WCHAR *TargetName, DWORD Type, DWORD Flags, CREDENTIALW **C
 
 BOOL CredWriteW(const CREDENTIALW *Credential, DWORD Flags)
 {
-    char buf[4096], tmp[4200];
-    const char *path = store_path(buf, sizeof buf);
+    char buf[4096];
     size_t size, offset = 0, start;
     uint8_t *data;
     const record *r;
@@ -177,11 +128,10 @@ BOOL CredWriteW(const CREDENTIALW *Credential, DWORD Flags)
         return 0;
     }
 
-    /* Writes the records of other targets, then this one, to a new file that replaces the old. */
+    /* Writes the records of other targets again, then this one. */
     data = load(&size);
-    snprintf(tmp, sizeof tmp, "%s.%d.tmp", path, (int)getpid());
     /* Only the user may read the store: it holds passwords. */
-    if ((fd = open(tmp, O_WRONLY | O_CREAT | O_TRUNC, 0600)) < 0 || !(f = fdopen(fd, "wb"))) {
+    if ((fd = open(store_path(buf, sizeof buf), O_WRONLY | O_CREAT | O_TRUNC, 0600)) < 0 || !(f = fdopen(fd, "wb"))) {
         if (fd >= 0)
             close(fd);
         free(data);
@@ -189,27 +139,22 @@ BOOL CredWriteW(const CREDENTIALW *Credential, DWORD Flags)
         return 0;
     }
     for (start = 0; (r = next(data, size, &offset)); start = offset)
-        if (!matches(r, Credential->TargetName, Credential->Type))
+        if (!matches(r, Credential->TargetName))
             fwrite(data + start, 1, offset - start, f);
     free(data);
 
-    /* FILETIME: 100-ns intervals since 1601-01-01 UTC. */
-    struct timespec now;
-    clock_gettime(CLOCK_REALTIME, &now);
     record n = {
-        .flags = Credential->Flags, .type = Credential->Type, .persist = Credential->Persist,
-        .target_len = wlen(Credential->TargetName), .user_len = wlen(Credential->UserName),
+        .target_len = wlen(Credential->TargetName),
+        .user_len = Credential->UserName ? wlen(Credential->UserName) : 0,
         .blob_size = Credential->CredentialBlobSize,
-        .last_written = (uint64_t)now.tv_sec * 10000000 + now.tv_nsec / 100 + 116444736000000000ULL,
     };
-    static const char padding[8];
+    static const char padding[4];
     fwrite(&n, sizeof n, 1, f);
     fwrite(Credential->TargetName, sizeof(WCHAR), n.target_len, f);
     fwrite(Credential->UserName, sizeof(WCHAR), n.user_len, f);
     fwrite(Credential->CredentialBlob, 1, n.blob_size, f);
-    fwrite(padding, 1, (8 - (n.target_len + n.user_len) * sizeof(WCHAR) - n.blob_size) & 7, f);
-    if (fclose(f) != 0 || rename(tmp, path) != 0) {
-        remove(tmp);
+    fwrite(padding, 1, (4 - (n.target_len + n.user_len) * sizeof(WCHAR) - n.blob_size) & 3, f);
+    if (fclose(f) != 0) {
         errno = ERROR_WRITE_FAULT;
         return 0;
     }
