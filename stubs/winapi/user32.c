@@ -26,9 +26,8 @@ unsigned int RegisterWindowMessageW(const WCHAR *name)
         errno = ERROR_INVALID_PARAMETER;
         return 0;
     }
-    for (; *name; name++) {
+    for (; *name; name++)
         h = (h ^ fold(*name)) * 16777619u;
-    }
     return 0xC000u + (h % 0x4000u);
 }
 
@@ -44,19 +43,17 @@ static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
 
 static int same_name(const WCHAR *a, const WCHAR *b)
 {
-    for (; *a && fold(*a) == fold(*b); a++, b++) {
-    }
+    for (; *a && fold(*a) == fold(*b); a++, b++)
+        ;
     return fold(*a) == fold(*b);
 }
 
 static struct prop **find(HWND hwnd, const WCHAR *name)
 {
     struct prop **p = &props;
-    for (; *p; p = &(*p)->next) {
-        if ((*p)->hwnd == hwnd && same_name((*p)->name, name)) {
+    for (; *p; p = &(*p)->next)
+        if ((*p)->hwnd == hwnd && same_name((*p)->name, name))
             break;
-        }
-    }
     return p;
 }
 
@@ -75,9 +72,8 @@ int SetPropW(HWND hwnd, const WCHAR *name, HANDLE data)
     pthread_mutex_lock(&lock);
     p = find(hwnd, name);
     if (*p == NULL) {
-        while (name[len]) {
+        while (name[len])
             len++;
-        }
         n = malloc(sizeof *n);
         if (n == NULL || (n->name = malloc((len + 1) * sizeof(WCHAR))) == NULL) {
             free(n);
@@ -85,9 +81,8 @@ int SetPropW(HWND hwnd, const WCHAR *name, HANDLE data)
             errno = ERROR_NOT_ENOUGH_MEMORY;
             return 0;
         }
-        for (size_t i = 0; i <= len; i++) {
+        for (size_t i = 0; i <= len; i++)
             n->name[i] = name[i];
-        }
         n->hwnd = hwnd;
         n->next = NULL;
         *p = n;
@@ -100,14 +95,12 @@ int SetPropW(HWND hwnd, const WCHAR *name, HANDLE data)
 HANDLE GetPropW(HWND hwnd, const WCHAR *name)
 {
     HANDLE data = NULL;
-    if (hwnd == NULL || name == NULL) {
+    if (hwnd == NULL || name == NULL)
         return NULL;
-    }
     pthread_mutex_lock(&lock);
     struct prop **p = find(hwnd, name);
-    if (*p) {
+    if (*p)
         data = (*p)->data;
-    }
     pthread_mutex_unlock(&lock);
     return data;
 }
@@ -115,9 +108,8 @@ HANDLE GetPropW(HWND hwnd, const WCHAR *name)
 HANDLE RemovePropW(HWND hwnd, const WCHAR *name)
 {
     HANDLE data = NULL;
-    if (hwnd == NULL || name == NULL) {
+    if (hwnd == NULL || name == NULL)
         return NULL;
-    }
     pthread_mutex_lock(&lock);
     struct prop **p = find(hwnd, name), *n = *p;
     if (n) {
