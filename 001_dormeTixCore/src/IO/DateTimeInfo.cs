@@ -5,7 +5,7 @@ namespace dormeTix.Core.IO;
 /// <summary>
 /// パターンから読み取った日時の各部分を保持します。パターンに無い部分は 0 のままです。
 /// </summary>
-public struct DateTimeInfo : IComparable<DateTimeInfo>
+public struct DateTimeInfo
 {
     public int Year;
     public int Month;
@@ -48,8 +48,4 @@ public struct DateTimeInfo : IComparable<DateTimeInfo>
     public static bool operator <(DateTimeInfo x, DateTimeInfo y) => x.CompareTo(y) < 0;
 
     public static bool operator >(DateTimeInfo x, DateTimeInfo y) => x.CompareTo(y) > 0;
-
-    public static bool operator <=(DateTimeInfo x, DateTimeInfo y) => x.CompareTo(y) <= 0;
-
-    public static bool operator >=(DateTimeInfo x, DateTimeInfo y) => x.CompareTo(y) >= 0;
 }
