@@ -3,7 +3,7 @@ using System;
 namespace dormeTix.Core
 {
     /// <summary>
-    /// Logs held by name.
+    /// Holds the log that writes nothing (<see cref="Null"/>).
     /// </summary>
     public static class ActionLog
     {
