@@ -183,7 +183,19 @@ public class FileSystemTests : IDisposable
         }
         using var i = new BinaryFileInputStream(f);
         Assert.Equal(new byte[] { 1, 2, 3 }, i.ReadBytes(3));
+        // Only 4 bytes are left for an 8-byte record.
+        Assert.Throws<EndOfStreamException>(() => i.PeekStruct<long>(3));
         Assert.Equal(0x0504, i.ReadStruct<int>());
+    }
+
+    [Fact]
+    public void CSVFileReaderTrimsTrailingBlanksBeforeCrLf()
+    {
+        using var r = new CSVFileReader(new StringReader("a  ,b \t\r\n\" c \"\r\n"));
+        Assert.True(r.Read());
+        Assert.Equal(new[] { "a", "b" }, r);
+        Assert.True(r.Read());
+        Assert.Equal(new[] { " c " }, r);
     }
 
     [Fact]

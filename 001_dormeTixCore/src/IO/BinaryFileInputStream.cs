@@ -96,13 +96,18 @@ namespace dormeTix.Core.IO
                 var n = Marshal.SizeOf(t);
                 // The byte array is pinned so that its address stays fixed while PtrToStructure
                 // copies from it.
-                gc = GCHandle.Alloc(breader.ReadBytes(n), GCHandleType.Pinned); // don't need Unsafe, everything is blittable
+                var b = breader.ReadBytes(n);
+                // A short read at the end of the file would leave PtrToStructure reading past b.
+                if (b.Length < n)
+                    throw new EndOfStreamException();
+                gc = GCHandle.Alloc(b, GCHandleType.Pinned); // don't need Unsafe, everything is blittable
                 return (T)Marshal.PtrToStructure(gc.AddrOfPinnedObject(), t);
             }
             finally
             {
                 // Freed in finally so the pin is released even if marshalling throws.
-                gc.Free();
+                if (gc.IsAllocated)
+                    gc.Free();
             }
         }
 

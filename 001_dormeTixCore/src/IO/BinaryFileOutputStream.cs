@@ -87,7 +87,8 @@ namespace dormeTix.Core.IO
             }
             finally
             {
-                gc.Free();
+                if (gc.IsAllocated)
+                    gc.Free();
             }
         }
 

@@ -103,6 +103,9 @@ namespace dormeTix.Core.IO
                     case '\r':
                         if ((quotes & 1) != 0)
                             sb.Append(c);
+                        else
+                            // Keeps a run of trailing whitespace, so "a  \r\n" still gives "a".
+                            wsIndex = rollbackIndex;
                         break;
 
                     case '\n':

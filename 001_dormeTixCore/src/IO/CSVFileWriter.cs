@@ -17,9 +17,9 @@ namespace dormeTix.Core.IO
         private bool firstColumn;
 
         /// <summary>
-        /// Carriage return is absent, so a field holding only '\r' is written unquoted.
+        /// A field holding any of these is quoted; the reader drops a '\r' outside quotes.
         /// </summary>
-        private static readonly char[] CsvSpecialChars = { ',', '"', '\n' };
+        private static readonly char[] CsvSpecialChars = { ',', '"', '\n', '\r' };
 
         public bool QuoteAlways { get; set; }
 
