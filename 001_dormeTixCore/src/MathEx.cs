@@ -18,7 +18,7 @@ namespace dormeTix.Core
 		public const double INVERT_PI = 1d / Math.PI;
 		public const double DOUBLE_INVERT_PI = 2d / Math.PI;
 		public const double SQRT_PI = 1.7724538509055159d;// 1.7724539;
-		public const double INVERT_SQRT_PI = 1.1283791670955126d;
+		public const double INVERT_SQRT_PI = 0.5641895835477563d;
 
 		public const double E = Math.E;
 		public const double LOG2E = 1.4426950408889634d;// 1.442695040;

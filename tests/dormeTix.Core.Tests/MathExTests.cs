@@ -36,6 +36,12 @@ public class MathExTests
     }
 
     [Fact]
+    public void InvertSqrtPiIsTheReciprocalOfSqrtPi()
+    {
+        Assert.Equal(1d, MathEx.INVERT_SQRT_PI * MathEx.SQRT_PI, 15);
+    }
+
+    [Fact]
     public void BcdRoundTrip()
     {
         Assert.Equal((byte)0x42, ((byte)42).ToBcd());
