@@ -383,7 +383,10 @@ namespace dormeTix.Core.IO
                 if (!WindowsAPI.MoveFileEx(sourceFileName, destFileName, (dormeTix.Core.Platforms.MoveFileFlags)(flags & ~MoveFileFlags.NoVerifyCompletion)))
                     Error.WinIOError(sourceFileName + ": " + destFileName);
 
-                if ((flags & (MoveFileFlags.DelayUntilReboot|MoveFileFlags.NoVerifyCompletion)) == 0)
+                // A rename that only changes letter case leaves the source name in place on a
+                // case-insensitive file system, so it is not waited for.
+                if ((flags & (MoveFileFlags.DelayUntilReboot|MoveFileFlags.NoVerifyCompletion)) == 0 &&
+                    !string.Equals(sourceFileName, destFileName, StringComparison.OrdinalIgnoreCase))
                 {
                     if (!WrapVerify(() => !Exists(sourceFileName), retrySettings))
                         throw new IOException(string.Format(Resources.MoveFileIncomplete, sourceFileName));
