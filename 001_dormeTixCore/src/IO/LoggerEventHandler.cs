@@ -55,7 +55,7 @@ public class LoggerEventHandler : LoggerHandlerBase
 
             Formatter.Format(this, sw, logLevel, dateTime, threadId, text, e);
 
-            var evlog = new EventLog() { Source = source, Log = log };
+            using var evlog = new EventLog() { Source = source, Log = log };
             // Critical shares the Error entry type, and every level below Warning is written as
             // Information.
             var typ = logLevel switch

@@ -192,19 +192,23 @@ public sealed class LoggerFileHandler : LoggerHandlerBase, IDisposable
     /// <summary>このインスタンスによって使用されているすべてのリソースを解放します。</summary>
     public void Dispose()
     {
-        if (!this.disposed)
+        // Under the lock, so a Print in progress finishes first and no later Print reopens a file.
+        lock (this.lockObject)
         {
-            disposed = true;
-        }
+            if (!this.disposed)
+            {
+                disposed = true;
+            }
 
-        CloseWriter();
+            CloseWriter();
+        }
     }
 
     private StreamWriter GetWriter(DateTime dateTime)
     {
         try
         {
-            if (!IsInitialized)
+            if (!IsInitialized || disposed)
                 return null;
     
             // With a Day unit, entries at 10:15 and 23:59 on one day share a file, and the next

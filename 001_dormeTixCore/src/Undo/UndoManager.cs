@@ -74,10 +74,13 @@ public class UndoManager
 	}
 
 	/// <summary>
-	/// Every stored group is marked modified, so any later Undo or Redo leaves IsModified true.
+	/// IsModified is false until the next Undo or Redo. Every stored group is marked modified, so
+	/// any later Undo or Redo leaves IsModified true.
 	/// </summary>
 	public void ResetModified()
 	{
+		this.modified = false;
+
 		foreach (UndoInfoBase item in this.undoList)
 			item.Flags |= UndoInfoFlags.Modified;
 

@@ -109,6 +109,8 @@ namespace dormeTix.Core.Utilities
         {
             // Blocks until the worker thread ends.
             Stop(true);
+            if (disposing)
+                SyncEvent.Dispose();
         }
 
         public void Dispose()
