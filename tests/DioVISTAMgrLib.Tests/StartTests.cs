@@ -14,14 +14,15 @@ public class StartTests
     [Fact]
     public void BadCommandLineGives2_TokenStartsOneHiddenFormPerToken()
     {
-        CommandLineParser.Parse(new[] { "--token" }, out var exitCode);
+        Assert.False(CommandLineParser.Parse(new[] { "--token" }, out var exitCode));
         Assert.Equal(2, exitCode);
         CommandLineParser.Parse(new[] { "-t", "x" }, out exitCode);
         Assert.Equal(2, exitCode);
 
         var token = "T" + Guid.NewGuid().ToString("N");
         exitCode = -1;
-        var thread = new Thread(() => CommandLineParser.Parse(new[] { "--token", token }, out exitCode));
+        var succeeded = false;
+        var thread = new Thread(() => succeeded = CommandLineParser.Parse(new[] { "--token", token }, out exitCode));
         thread.SetApartmentState(ApartmentState.STA);
         thread.Start();
 
@@ -51,6 +52,7 @@ public class StartTests
         TestSupport.OnUiThread(form, () => { form.Close(); return 0; });
         Assert.True(thread.Join(10000));
         Assert.Equal(0, exitCode);
+        Assert.True(succeeded);
         Assert.Equal(IntPtr.Zero, GetProp(handle, token));
     }
 }

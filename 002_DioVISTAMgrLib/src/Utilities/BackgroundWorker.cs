@@ -81,6 +81,11 @@ internal abstract class BackgroundWorker : IDisposable
     protected virtual void Dispose(bool disposing)
     {
         this.Stop(true, -1);
+
+        if (disposing)
+        {
+            this.SyncEvent.Dispose();
+        }
     }
 
     public void Dispose()
