@@ -18,7 +18,7 @@ namespace DioVISTAMgrLib.Auths {
         /// <summary>
         /// Initial status reported before the worker thread first sets AuthStatus.
         /// </summary>
-        private uint _serverStatus = 0x80000006;
+        private uint _serverStatus = WebLicenseApi.WLERR_AUTHORIZING;
 
         public event EventHandler? AuthStatusChanged;
         public AuthStatus AuthStatus {
@@ -29,12 +29,11 @@ namespace DioVISTAMgrLib.Auths {
                     AuthStatusChanged?.Invoke(this, EventArgs.Empty);
                     // OK maps to success, rejections by the server to one code, and any other
                     // outcome (such as a network failure) to another.
-                    var serverStatus = value switch {
-                        AuthStatus.OK => 0x80000000,
-                        AuthStatus.Unauthorized or AuthStatus.Expired or AuthStatus.Simultaneous => 0x80000009,
-                        _ => 0x80000008,
+                    ServerStatus = value switch {
+                        AuthStatus.OK => WebLicenseApi.WLERR_NO_ERRORS,
+                        AuthStatus.Unauthorized or AuthStatus.Expired or AuthStatus.Simultaneous => WebLicenseApi.WLERR_ACTIVATE_FAILED,
+                        _ => WebLicenseApi.WLERR_ACTIVATING,
                     };
-                    ServerStatus = (uint)serverStatus;
                 }
             }
         }

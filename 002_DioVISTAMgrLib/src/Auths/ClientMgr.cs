@@ -23,15 +23,15 @@ namespace DioVISTAMgrLib.Auths {
             get => _serverStatus;
             set {
                 lock (_lockObj) {
-                    // Once the stopping status 0x80000005 is set, later worker updates cannot
-                    // overwrite it.
-                    if (_serverStatus != 0x80000005) {
+                    // Once the stopping status WLERR_SHUTTING_DOWN is set, later worker updates
+                    // cannot overwrite it.
+                    if (_serverStatus != WebLicenseApi.WLERR_SHUTTING_DOWN) {
                         _serverStatus = value;
                     }
                 }
             }
         }
-        private uint _serverStatus = 0x80000004;
+        private uint _serverStatus = WebLicenseApi.WLERR_NOT_STARTED;
         private readonly object _lockObj = new();
 
         private Account Account { get; set; } = Account.Load();
@@ -81,11 +81,11 @@ namespace DioVISTAMgrLib.Auths {
             // The low word of WParam picks the command, the high word carries an extra argument,
             // and LParam carries a version or client id.
             m.Result = WebLicenseApi.LOWORD(m.WParam) switch {
-                0x2011 => (IntPtr)RegisterClient((uint)m.LParam, WebLicenseApi.HIWORD(m.WParam)),
-                0x30FA => (IntPtr)UnregisterClient((uint)m.LParam),
-                0x3822 => (IntPtr)GetParams((uint)m.LParam),
-                0x40C1 => (IntPtr)GetServerStatus((uint)m.LParam, WebLicenseApi.HIWORD(m.WParam)),
-                0x4383 => GetUserData((uint)m.LParam),
+                WebLicenseApi.WLCMD_REGISTER => (IntPtr)RegisterClient((uint)m.LParam, WebLicenseApi.HIWORD(m.WParam)),
+                WebLicenseApi.WLCMD_UNREGISTER => (IntPtr)UnregisterClient((uint)m.LParam),
+                WebLicenseApi.WLCMD_GET_PARAMS => (IntPtr)GetParams((uint)m.LParam),
+                WebLicenseApi.WLCMD_GET_STATUS => (IntPtr)GetServerStatus((uint)m.LParam, WebLicenseApi.HIWORD(m.WParam)),
+                WebLicenseApi.WLCMD_GET_USER_DATA => GetUserData((uint)m.LParam),
                 _ => IntPtr.Zero,
             };
         }
@@ -104,21 +104,22 @@ namespace DioVISTAMgrLib.Auths {
                 var webAuth = new WebAuth(AppConfig.AuthUri);
                 return await webAuth.Auth(Account, product, WebLicenseLib.Auths.InteractiveMode.Non);
             } catch (Exception err) {
-                IO.Loggers.AppLog.Error(err);
+                AppLog.Error(err);
             }
             return null;
         }
 
         static MemoryMappedFile? CreateUserData(string licenseKey, string emailAddress, ActivationData activationData) {
-            // MapData of 1024 characters or more is not shared; clients then get a zero handle.
-            if (activationData.MapData.Length >= 1024) {
+            // MapData of WLMAX_MAP_DATA_PATH characters or more is not shared; clients then get a
+            // zero handle.
+            if (activationData.MapData.Length >= WebLicenseApi.WLMAX_MAP_DATA_PATH) {
                 return null;
             }
             try {
                 var userData = new WebLicenseApi.UserData(licenseKey, emailAddress, activationData.MapData, activationData.Expire);
-                // Unnamed mapping of fixed size 2696 bytes, which UserData.Write must fit; clients
-                // receive its handle value.
-                var mm = MemoryMappedFile.CreateNew(null, 2696);
+                // Unnamed mapping of fixed size UserData.Size bytes, which UserData.Write must fit;
+                // clients receive its handle value.
+                var mm = MemoryMappedFile.CreateNew(null, WebLicenseApi.UserData.Size);
                 using (var stream = mm.CreateViewAccessor()) {
                     userData.Write(stream);
                     return mm;
@@ -193,7 +194,7 @@ namespace DioVISTAMgrLib.Auths {
             // Cleared before stopping so status events from the ending worker are ignored by the
             // handlers.
             ActivationWorker = null;
-            ServerStatus = 0x80000005;
+            ServerStatus = WebLicenseApi.WLERR_SHUTTING_DOWN;
             const int Milliseconds = 60000;
             // Waits up to 60 seconds for the final deactivation call; on timeout it only logs.
             if (!worker.Stop(true, Milliseconds)) {
@@ -206,12 +207,12 @@ namespace DioVISTAMgrLib.Auths {
             StartupTimer.Enabled = false;
 
             if (ActivationWorker?.IsTerminating == true) {
-                return 0x80000005;
+                return WebLicenseApi.WLERR_SHUTTING_DOWN;
             }
 
             do {
                 // Ids stay in 1..0x7fffffff, skip 0 and ids in use, and wrap around on overflow.
-                clientId = (clientId + 1) & 0x7fffffff;
+                clientId = (clientId + 1) & WebLicenseApi.WLERR_ID_MASK;
             } while (clientId == 0 || clientInfoMap.ContainsKey(clientId));
 
             var ci = new ClientInfo() { LastTick = EnvironmentEx.TickCount64 };
@@ -229,12 +230,12 @@ namespace DioVISTAMgrLib.Auths {
         private uint UnregisterClient(uint id) {
             if (!clientInfoMap.Remove(id)) {
                 AppLog.Warning($"Unregister {id} not found");
-                return 0x80000002;
+                return WebLicenseApi.WLERR_INVALID_CLIENT;
             }
             AppLog.Info($"Unregister client {id}");
             // Passes true so removing the last client also schedules a shutdown.
             PurgeDeadClients(true);
-            return 0x80000000;
+            return WebLicenseApi.WLERR_NO_ERRORS;
         }
 
         private void PurgeDeadClients(bool mayEmpty) {
@@ -262,7 +263,7 @@ namespace DioVISTAMgrLib.Auths {
         private uint GetServerStatus(uint id, ushort cookie) {
             if (!clientInfoMap.TryGetValue(id, out var ci)) {
                 AppLog.Warning($"GetStatus {id} not found");
-                return 0x80000002;
+                return WebLicenseApi.WLERR_INVALID_CLIENT;
             }
             // Polling status is what keeps a client alive; other calls do not refresh it.
             ci.LastTick = EnvironmentEx.TickCount64;
@@ -274,10 +275,10 @@ namespace DioVISTAMgrLib.Auths {
         private uint GetParams(uint id) {
             if (!clientInfoMap.ContainsKey(id)) {
                 AppLog.Warning($"GetParams {id} not found");
-                return 0x80000002;
+                return WebLicenseApi.WLERR_INVALID_CLIENT;
             }
             if (ActivationData == null) {
-                return 0x80000007;
+                return WebLicenseApi.WLERR_NOT_AUTHORIZED;
             }
 
             // Both grace periods are clamped to 0..0x7fff so each fits in one 16-bit half;
