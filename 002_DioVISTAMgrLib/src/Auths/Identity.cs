@@ -76,7 +76,7 @@ namespace DioVISTAMgrLib.Auths
                 var clientApp = await GetClientApp(owner);
                 // The account list is filtered by this policy name; with no match, FirstOrDefault
                 // passes null and MSAL raises MsalUiRequiredException.
-                var accounts = await clientApp.GetAccountsAsync("B2C_1A_TOTP_SIGNUP_SIGNIN");
+                var accounts = await clientApp.GetAccountsAsync(AzureAdB2c.PolicySignUpSignIn);
                 return GetIdTokenInfo(await clientApp.AcquireTokenSilent(AzureAdB2c.ApiScopes, accounts.FirstOrDefault())
                     .ExecuteAsync());
             }

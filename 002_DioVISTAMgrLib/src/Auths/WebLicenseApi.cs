@@ -34,7 +34,7 @@ namespace DioVISTAMgrLib.Auths
         public const ushort WLCMD_UNREGISTER = 0x30FA;
         public const ushort WLCMD_GET_PARAMS = 0x3822;
         public const ushort WLCMD_GET_STATUS = 0x40C1;
-        public const ushort WLCMD_GET_USER_DATA = 0x43_83;
+        public const ushort WLCMD_GET_USER_DATA = 0x4383;
 
         #region Errors
         public const uint WLERR_ID_MASK = 0x7fff_ffff;
