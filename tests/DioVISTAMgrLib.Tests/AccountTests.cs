@@ -15,7 +15,7 @@ public class AccountTests
             var account = new Account
             {
                 LicenseKey = "K-5",
-                LicenseKeyHistiries = Enumerable.Range(0, 12).Select(i => "K-" + i).ToArray(),
+                LicenseKeyHistories = Enumerable.Range(0, 12).Select(i => "K-" + i).ToArray(),
             };
             account.UpdateObjectId("oid-1");
             account.ActiveToken = "token-1";
@@ -25,7 +25,7 @@ public class AccountTests
             Assert.DoesNotContain("token-1", File.ReadAllText(file));
 
             var loaded = Account.Load();
-            Assert.Equal(new[] { "K-5", "K-0", "K-1", "K-2", "K-3", "K-4", "K-6", "K-7", "K-8", "K-9" }, loaded.LicenseKeyHistiries);
+            Assert.Equal(new[] { "K-5", "K-0", "K-1", "K-2", "K-3", "K-4", "K-6", "K-7", "K-8", "K-9" }, loaded.LicenseKeyHistories);
             Assert.Equal("K-5", loaded.LicenseKey);
             loaded.UpdateObjectId("oid-1");
             Assert.Equal("token-1", loaded.ActiveToken);

@@ -67,7 +67,7 @@ public class AuthTests
         var requests = new ConcurrentQueue<string>();
         server.Received += (request, reply) => requests.Enqueue(request);
         var account = NewAccount("OLD-KEY");
-        account.LicenseKeyHistiries = new[] { "OLD-KEY", "OLDER-KEY" };
+        account.LicenseKeyHistories = new[] { "OLD-KEY", "OLDER-KEY" };
         var dialog = TestSupport.Show(() => new AuthDialog(new TestAppConfig(uri), new Product(0x01020304, 0)) { Account = account });
 
         string? shown = null;

@@ -18,7 +18,7 @@ namespace DioVISTAMgrLib.Auths {
         /// <summary>
         /// Cap on the saved key history, counting the current key as the first entry.
         /// </summary>
-        const int MaxLicenseKeyHistiries = 10;
+        const int MaxLicenseKeyHistories = 10;
 
         [XmlIgnore]
         public string? ObjectId { get; set; }
@@ -31,7 +31,7 @@ namespace DioVISTAMgrLib.Auths {
 
         /// <summary>過去に入力したライセンスキー</summary>
         [XmlElement("d2")]
-        public string[]? LicenseKeyHistiries { get; set; }
+        public string[]? LicenseKeyHistories { get; set; }
 
         [XmlElement("d3")]
         public string? ActiveToken { get; set; }
@@ -82,7 +82,7 @@ namespace DioVISTAMgrLib.Auths {
             this.HashedObjectId = source.HashedObjectId;
             this.LicenseKey = source.LicenseKey;
             this.ActiveToken = source.ActiveToken;
-            this.LicenseKeyHistiries = source.LicenseKeyHistiries;
+            this.LicenseKeyHistories = source.LicenseKeyHistories;
         }
 
         /// <summary>
@@ -110,10 +110,10 @@ namespace DioVISTAMgrLib.Auths {
                     // Decrypts in place; fields that fail to decrypt become empty strings, which
                     // later read as missing.
                     Decrypt(account!, account!);
-                    if (account!.LicenseKeyHistiries?.Length > 0) {
+                    if (account!.LicenseKeyHistories?.Length > 0) {
                         // The newest key is kept first in the history, so it becomes the current
                         // key on load.
-                        account!.LicenseKey = account!.LicenseKeyHistiries[0];
+                        account!.LicenseKey = account!.LicenseKeyHistories[0];
                     }
                     return account!;
                 } catch (Exception err) {
@@ -142,18 +142,18 @@ namespace DioVISTAMgrLib.Auths {
                     var ls = new List<string> {
                         LicenseKey,
                     };
-                    if (LicenseKeyHistiries != null) {
-                        foreach (var lx in LicenseKeyHistiries) {
+                    if (LicenseKeyHistories != null) {
+                        foreach (var lx in LicenseKeyHistories) {
                             if (!ls.Contains(lx)) {
                                 ls.Add(lx);
-                                if (ls.Count >= MaxLicenseKeyHistiries) {
+                                if (ls.Count >= MaxLicenseKeyHistories) {
                                     break;
                                 }
                             }
                         }
                     }
                     // Updates this instance's history too, so later saves keep the same order.
-                    this.LicenseKeyHistiries = ls.ToArray();
+                    this.LicenseKeyHistories = ls.ToArray();
                 }
                 Encrypt(this, account);
                 serializer.Serialize(stream, account, namespaces);
@@ -196,13 +196,13 @@ namespace DioVISTAMgrLib.Auths {
             dest.HashedObjectId = encdec(source.HashedObjectId!);
             dest.ActiveToken = encdec(source.ActiveToken!);
             List<string>? ls = null;
-            if (source.LicenseKeyHistiries != null) {
+            if (source.LicenseKeyHistories != null) {
                 ls = new List<string>();
-                foreach (var lx in source.LicenseKeyHistiries) {
+                foreach (var lx in source.LicenseKeyHistories) {
                     ls.Add(encdec(lx));
                 }
             }
-            dest.LicenseKeyHistiries = ls?.ToArray();
+            dest.LicenseKeyHistories = ls?.ToArray();
         }
 
         /// <summary>

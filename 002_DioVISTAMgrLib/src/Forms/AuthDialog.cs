@@ -37,9 +37,9 @@ internal partial class AuthDialog : Form
             // Clearing first keeps a repeated set from adding the history twice.
             cmbLicenseKey.Items.Clear();
 
-            if (value.LicenseKeyHistiries != null)
+            if (value.LicenseKeyHistories != null)
             {
-                cmbLicenseKey.Items.AddRange(value.LicenseKeyHistiries);
+                cmbLicenseKey.Items.AddRange(value.LicenseKeyHistories);
             }
         }
     }

@@ -10,6 +10,6 @@ public static class CommandLineParser
         options.ArgsChanged += CommandHandler.CommandArgsChanged;
         options.Args = args;
         exitCode = options.ResultCode;
-        return options.Suceeded;
+        return options.Succeeded;
     }
 }

@@ -24,7 +24,7 @@ internal sealed class CommandOptions : IDisposable
 
     public int ResultCode { get; set; }
 
-    public bool Suceeded => this.ResultCode == 0;
+    public bool Succeeded => this.ResultCode == 0;
 
     public void Dispose()
     {
