@@ -21,7 +21,7 @@ public class GetOpt
 	public GetOpt(string progName, string[] args, string optString, LongOption[]? longOptions = null)
 	{
 		this.Index = 0;
-		this.OptionChar = (char)0xffff;
+		this.OptionChar = InvalidOptionChar;
 		this.nerrors = 0;
 		this.Argument = null;
 		this.nextArg = null;
@@ -52,7 +52,7 @@ public class GetOpt
 
 	private bool StopProcessing()
 	{
-		this.OptionChar = (char)InvalidOptionChar;
+		this.OptionChar = InvalidOptionChar;
 		return false;
 	}
 
