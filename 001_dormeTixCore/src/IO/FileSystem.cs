@@ -408,7 +408,7 @@ namespace dormeTix.Core.IO
             }
             catch (UnauthorizedAccessException e)
             {
-                if (WindowsAPI.ErrorCodeFromHR(e.HResult) != (int)WIN32_ERROR.ACCESS_DENIED)
+                if (WindowsAPI.ErrorCodeFromHR(e.HResult) != WindowsAPI.ERROR_ACCESS_DENIED)
                     throw;
 
                 if (!IsDirectory(sourceFileName))
