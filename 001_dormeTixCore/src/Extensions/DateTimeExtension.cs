@@ -30,7 +30,7 @@ namespace dormeTix.Core.Extensions
                 case DateTimeUnit.Second: ticks = TimeSpan.TicksPerSecond; break;
                 case DateTimeUnit.Millisecond100: ticks = 1000000; break;
                 case DateTimeUnit.Millisecond10: ticks = 100000; break;
-                case DateTimeUnit.Millisecond: ticks = 10000; break;
+                case DateTimeUnit.Millisecond: ticks = TimeSpan.TicksPerMillisecond; break;
                 case DateTimeUnit.Microsecond100: ticks = 1000; break;
                 case DateTimeUnit.Microsecond10: ticks = 100; break;
                 case DateTimeUnit.Microsecond: ticks = 10; break;

@@ -90,7 +90,7 @@ public sealed class LoggerFileHandler : LoggerHandlerBase, IDisposable
             }
             // Purging also needs at least day resolution and no directory separator in the
             // pattern, because only the files directly in BasePath are scanned.
-            if (_fileNamePatternUnit == 0 || _fileNamePatternUnit < DateTimeUnit.Day || PathName.FindSepChar(_fileNamePattern) >= 0)
+            if (_fileNamePatternUnit == DateTimeUnit.None || _fileNamePatternUnit < DateTimeUnit.Day || PathName.FindSepChar(_fileNamePattern) >= 0)
                 _isPurgeablePattern = false;
         }
         get { return this._fileNamePattern; }
