@@ -136,7 +136,7 @@ namespace dormeTix.Core.IO.Extensions
       byte msb2 = br.ReadByte();
       byte msb1 = br.ReadByte();
       byte msb0 = br.ReadByte();
-      return unchecked((uint)((uint)(msb3 << 24) | (uint)(msb2 << 16) | (uint)(msb1 << 8) | (uint)(msb0)));
+      return unchecked((uint)(msb3 << 24) | (uint)(msb2 << 16) | (uint)(msb1 << 8) | (uint)(msb0));
     }
 
     /// <summary>
@@ -145,18 +145,18 @@ namespace dormeTix.Core.IO.Extensions
     /// <returns>long</returns>
     public static long ReadInt64BE(this BinaryReader br)
     {
-      byte lomsb3 = br.ReadByte();
-      byte lomsb2 = br.ReadByte();
-      byte lomsb1 = br.ReadByte();
-      byte lomsb0 = br.ReadByte();
       byte himsb3 = br.ReadByte();
       byte himsb2 = br.ReadByte();
       byte himsb1 = br.ReadByte();
       byte himsb0 = br.ReadByte();
+      byte lomsb3 = br.ReadByte();
+      byte lomsb2 = br.ReadByte();
+      byte lomsb1 = br.ReadByte();
+      byte lomsb0 = br.ReadByte();
       // The first four bytes read form the high 32 bits, so 00 00 00 01 00 00 00 02 gives
       // 0x0000000100000002.
-      int hi = unchecked((int)((uint)(lomsb3 << 24) | (uint)(lomsb2 << 16) | (uint)(lomsb1 << 8) | (uint)(lomsb0)));
-      uint lo = unchecked((uint)((uint)(himsb3 << 24) | (uint)(himsb2 << 16) | (uint)(himsb1 << 8) | (uint)(himsb0)));
+      int hi = unchecked((int)((uint)(himsb3 << 24) | (uint)(himsb2 << 16) | (uint)(himsb1 << 8) | (uint)(himsb0)));
+      uint lo = unchecked((uint)(lomsb3 << 24) | (uint)(lomsb2 << 16) | (uint)(lomsb1 << 8) | (uint)(lomsb0));
       return unchecked((long)(((ulong)((uint)hi) << 32) | lo));
     }
 
@@ -166,16 +166,16 @@ namespace dormeTix.Core.IO.Extensions
     /// <returns>ulong</returns>
     public static ulong ReadUInt64BE(this BinaryReader br)
     {
-      byte lomsb3 = br.ReadByte();
-      byte lomsb2 = br.ReadByte();
-      byte lomsb1 = br.ReadByte();
-      byte lomsb0 = br.ReadByte();
       byte himsb3 = br.ReadByte();
       byte himsb2 = br.ReadByte();
       byte himsb1 = br.ReadByte();
       byte himsb0 = br.ReadByte();
-      int hi = unchecked((int)((uint)(lomsb3 << 24) | (uint)(lomsb2 << 16) | (uint)(lomsb1 << 8) | (uint)(lomsb0)));
-      uint lo = unchecked((uint)((uint)(himsb3 << 24) | (uint)(himsb2 << 16) | (uint)(himsb1 << 8) | (uint)(himsb0)));
+      byte lomsb3 = br.ReadByte();
+      byte lomsb2 = br.ReadByte();
+      byte lomsb1 = br.ReadByte();
+      byte lomsb0 = br.ReadByte();
+      int hi = unchecked((int)((uint)(himsb3 << 24) | (uint)(himsb2 << 16) | (uint)(himsb1 << 8) | (uint)(himsb0)));
+      uint lo = unchecked((uint)(lomsb3 << 24) | (uint)(lomsb2 << 16) | (uint)(lomsb1 << 8) | (uint)(lomsb0));
       return unchecked(((ulong)((uint)hi) << 32) | lo);
     }
 
@@ -189,7 +189,7 @@ namespace dormeTix.Core.IO.Extensions
       byte msb2 = br.ReadByte();
       byte msb1 = br.ReadByte();
       byte msb0 = br.ReadByte();
-      uint returnValue = unchecked((uint)((uint)(msb3 << 24) | (uint)(msb2 << 16) | (uint)(msb1 << 8) | (uint)(msb0)));
+      uint returnValue = unchecked((uint)(msb3 << 24) | (uint)(msb2 << 16) | (uint)(msb1 << 8) | (uint)(msb0));
       // Reinterprets the bits instead of converting the number: 3F 80 00 00 gives 1.0f.
       return *(float*)&returnValue;
     }
@@ -200,16 +200,16 @@ namespace dormeTix.Core.IO.Extensions
     /// <returns>double</returns>
     public static unsafe double ReadDoubleBE(this BinaryReader br)
     {
-      byte lomsb3 = br.ReadByte();
-      byte lomsb2 = br.ReadByte();
-      byte lomsb1 = br.ReadByte();
-      byte lomsb0 = br.ReadByte();
       byte himsb3 = br.ReadByte();
       byte himsb2 = br.ReadByte();
       byte himsb1 = br.ReadByte();
       byte himsb0 = br.ReadByte();
-      int hi = unchecked((int)((uint)(lomsb3 << 24) | (uint)(lomsb2 << 16) | (uint)(lomsb1 << 8) | (uint)(lomsb0)));
-      uint lo = (unchecked((uint)((uint)(himsb3 << 24) | (uint)(himsb2 << 16) | (uint)(himsb1 << 8) | (uint)(himsb0))));
+      byte lomsb3 = br.ReadByte();
+      byte lomsb2 = br.ReadByte();
+      byte lomsb1 = br.ReadByte();
+      byte lomsb0 = br.ReadByte();
+      int hi = unchecked((int)((uint)(himsb3 << 24) | (uint)(himsb2 << 16) | (uint)(himsb1 << 8) | (uint)(himsb0)));
+      uint lo = unchecked((uint)(lomsb3 << 24) | (uint)(lomsb2 << 16) | (uint)(lomsb1 << 8) | (uint)(lomsb0));
       ulong returnValue = unchecked(((ulong)((uint)hi) << 32) | lo);
       // Bit reinterpretation as for float: 3F F0 00 00 00 00 00 00 gives 1.0.
       return *(double*)&returnValue;
