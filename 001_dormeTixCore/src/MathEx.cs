@@ -678,13 +678,13 @@ namespace dormeTix.Core
 				/// One shared empty array is used for every rootless solution, so Roots is never
 				/// null.
 				/// </summary>
-				private static readonly double[] Null = Array.Empty<double>();
+				private static readonly double[] NoRoots = Array.Empty<double>();
 				public double[] Roots { get; }
 				public double Discriminant { get; }
 				public Solution(double d)
 				{
 					Discriminant = d;
-					Roots = Null;
+					Roots = NoRoots;
 				}
 				public Solution(double d, double r)
 				{

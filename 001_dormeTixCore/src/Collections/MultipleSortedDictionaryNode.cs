@@ -79,16 +79,16 @@ namespace dormeTix.Core.Collections
             {
                 MultipleSortedDictionaryNode<TKey, TValue> node = this;
                 // With a right subtree, the successor is that subtree's leftmost node.
-                MultipleSortedDictionaryNode<TKey, TValue> node2 = node.rightNode!;
+                MultipleSortedDictionaryNode<TKey, TValue> rightNode = node.rightNode!;
 
-                if (!node2.isNil)
+                if (!rightNode.isNil)
                 {
                     do
                     {
-                        node = node2;
-                        node2 = node2.leftNode!;
+                        node = rightNode;
+                        rightNode = rightNode.leftNode!;
                     }
-                    while (!node2.isNil);
+                    while (!rightNode.isNil);
 
                     return node;
                 }
@@ -96,14 +96,14 @@ namespace dormeTix.Core.Collections
                 // Otherwise climb while coming up from a right child; the first ancestor reached
                 // from its left side is the successor, or the sentinel when this node is the last
                 // one.
-                MultipleSortedDictionaryNode<TKey, TValue> node3 = node.parentNode!;
+                MultipleSortedDictionaryNode<TKey, TValue> parentNode = node.parentNode!;
 
-                while (!node3.isNil && node == node3.rightNode)
+                while (!parentNode.isNil && node == parentNode.rightNode)
                 {
-                    node = node3;
-                    node3 = node3.parentNode!;
+                    node = parentNode;
+                    parentNode = parentNode.parentNode!;
                 }
-                return node3;
+                return parentNode;
             }
         }
         /// <summary>

@@ -6,32 +6,32 @@ using System.Linq;
 namespace dormeTix.Core.ComponentModel
 {
     /// <summary>
-    /// Offers an enum's members as values of a numeric type. For example, with ValueType int the
+    /// Offers an enum's members as values of a numeric type. For example, with TValue int the
     /// standard values are the members converted to int.
     /// </summary>
-    public class EnumValueConverter<EnumType, ValueType> : EnumConverter
-        where EnumType : struct, Enum
-        where ValueType : struct, IConvertible, IComparable<ValueType>
+    public class EnumValueConverter<TEnum, TValue> : EnumConverter
+        where TEnum : struct, Enum
+        where TValue : struct, IConvertible, IComparable<TValue>
     {
-        private static ValueType Default => default;
+        private static TValue Default => default;
 
-        public EnumValueConverter() : base(typeof(EnumType))
+        public EnumValueConverter() : base(typeof(TEnum))
         {}
 
         public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
         {
-            return new StandardValuesCollection(((EnumType[])Enum.GetValues(typeof(EnumType))).
-                Select((v) => Convert.ChangeType(v, typeof(ValueType))).
+            return new StandardValuesCollection(((TEnum[])Enum.GetValues(typeof(TEnum))).
+                Select((v) => Convert.ChangeType(v, typeof(TValue))).
                 ToArray());
         }
 
         public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
         {
             // Anything that does not parse, including null or non-string input, yields
-            // default(ValueType), such as 0, instead of throwing.
-            if (Enum.TryParse(value as string, out EnumType result))
+            // default(TValue), such as 0, instead of throwing.
+            if (Enum.TryParse(value as string, out TEnum result))
             {
-                return Convert.ChangeType(result, typeof(ValueType));
+                return Convert.ChangeType(result, typeof(TValue));
             }
             return Default;
         }

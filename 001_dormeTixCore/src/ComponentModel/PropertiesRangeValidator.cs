@@ -42,13 +42,13 @@ namespace dormeTix.Core.ComponentModel {
             // ends the check with false. An empty name list passes.
             foreach (var propertyName in this.PropertyNames) {
                 // Non-public properties are found as well.
-                var range = this.ElementType.GetProperty(propertyName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.GetField | BindingFlags.GetProperty);
+                var info = this.ElementType.GetProperty(propertyName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.GetField | BindingFlags.GetProperty);
                 // A missing property is only detected here, at validation time, not when the
                 // validator is built.
-                if (range is null) { throw new InvalidOperationException(string.Format(CultureInfo.CurrentCulture, Resources.PropertyNotFound, this.ElementType.FullName, propertyName)); }
+                if (info is null) { throw new InvalidOperationException(string.Format(CultureInfo.CurrentCulture, Resources.PropertyNotFound, this.ElementType.FullName, propertyName)); }
 
                 // Each property must satisfy min <= value <= max, with the bounds included.
-                if (!base.CompareRange(range.GetValue(obj), range.GetValue(minVal), range.GetValue(maxVal))) { return false; }
+                if (!base.CompareRange(info.GetValue(obj), info.GetValue(minVal), info.GetValue(maxVal))) { return false; }
             }
             return true;
         }

@@ -39,13 +39,13 @@ namespace dormeTix.Core.ComponentModel {
             // Only the named property is read from the value. minVal and maxVal are compared as
             // they are, unlike PropertiesRangeValidator, which reads the property from the bounds
             // too.
-            var range = this.ElementType.GetProperty(this.PropertyName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.GetField | BindingFlags.GetProperty);
+            var info = this.ElementType.GetProperty(this.PropertyName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.GetField | BindingFlags.GetProperty);
             // A missing property is only detected at validation time.
-            if (range is null) { throw new InvalidOperationException(string.Format(CultureInfo.CurrentCulture, Resources.PropertyNotFound, this.ElementType.FullName, this.PropertyName)); }
+            if (info is null) { throw new InvalidOperationException(string.Format(CultureInfo.CurrentCulture, Resources.PropertyNotFound, this.ElementType.FullName, this.PropertyName)); }
 
             // The bounds are inclusive. With bounds 1 and 10, a property value of 5 or 10 passes
             // and 11 fails.
-            return base.CompareRange(range.GetValue(obj), minVal, maxVal);
+            return base.CompareRange(info.GetValue(obj), minVal, maxVal);
         }
     }
 }

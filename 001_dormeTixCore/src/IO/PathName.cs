@@ -262,9 +262,9 @@ namespace dormeTix.Core.IO
 
       foreach (string str in Directory.GetFiles(path.ToString()))
       {
-        var dir = new PathName(str);
+        var file = new PathName(str);
 
-        if (!dir.RemoveFile())
+        if (!file.RemoveFile())
         {
           return false;
         }

@@ -11,15 +11,15 @@ namespace dormeTix.Core.Utilities
         /// <returns>CheckSum byte result</returns>
         public static byte Calc(byte[] data, int index, int count)
         {
-            byte num = 0;
+            byte sum = 0;
             // The end bound is computed once before index starts advancing. A count of zero or
             // less returns 0.
-            for (int i = index + count;index < i;index++)
+            for (int end = index + count;index < end;index++)
             {
                 // Byte addition wraps modulo 256, so for example 200 + 100 gives 44.
-                num += data[index];
+                sum += data[index];
             }
-            return num;
+            return sum;
         }
     }
 }

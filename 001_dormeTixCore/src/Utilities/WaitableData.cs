@@ -18,7 +18,7 @@ public class WaitableData<T>
 	public T GetData(Action action, int timeout, NullablePredicateFunc<T>? isExpected = null)
 	{
 		long startTime = Utility.TickCount;
-		long remainTime = startTime + timeout;
+		long deadline = startTime + timeout;
 		lock (this.synObj)
 		{
 			// The data is cleared and the action runs while the lock is held. A SetData caused by
@@ -31,14 +31,14 @@ public class WaitableData<T>
 				// The first wait uses the whole timeout, and later waits use what is left. For
 				// example, with a timeout of 1000 and a rejected value at 300, the next wait is
 				// 700. A timeout returns default.
-				if (!Monitor.Wait(this.synObj, (int)(remainTime - startTime)))
+				if (!Monitor.Wait(this.synObj, (int)(deadline - startTime)))
 					return default;
 
 				if (isExpected == null || isExpected(this.data))
 					return this.data;
 
 				startTime = Utility.TickCount;
-				if (startTime >= remainTime)
+				if (startTime >= deadline)
 					return default;
 			}
 		}
