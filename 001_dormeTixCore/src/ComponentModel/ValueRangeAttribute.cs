@@ -24,11 +24,11 @@ namespace dormeTix.Core.ComponentModel
         /// rejects "11".
         /// </summary>
         public ValueRangeAttribute(int minimum, int maximum)
-            : this((Type)null, minimum, maximum)
+            : this(null, minimum, maximum)
         {
         }
         public ValueRangeAttribute(double minimum, double maximum)
-            : this((Type)null, minimum, maximum)
+            : this(null, minimum, maximum)
         {
         }
         /// <summary>
@@ -36,7 +36,7 @@ namespace dormeTix.Core.ComponentModel
         /// that cannot be parsed fails only then.
         /// </summary>
         public ValueRangeAttribute(Type type, string minimum, string maximum)
-            : this((Type)null, type, minimum, maximum)
+            : this(null, type, minimum, maximum)
         {
         }
 

@@ -29,7 +29,7 @@ namespace dormeTix.Core.Extensions
             {
                 if (property.CanRead && property.CanWrite)
                 {
-                    AddXmlAttributeAttribute(overrides, type, (MemberInfo)property);
+                    AddXmlAttributeAttribute(overrides, type, property);
                 }
             }
             foreach (var field in type.GetFields())
@@ -37,7 +37,7 @@ namespace dormeTix.Core.Extensions
                 // Static and readonly fields are skipped because the deserializer cannot set them.
                 if (!field.IsStatic && !field.IsInitOnly)
                 {
-                    AddXmlAttributeAttribute(overrides, type, (MemberInfo)field);
+                    AddXmlAttributeAttribute(overrides, type, field);
                 }
             }
         }

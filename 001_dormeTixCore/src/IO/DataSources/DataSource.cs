@@ -270,11 +270,10 @@ namespace dormeTix.Core.IO.DataSources
         value = string.Empty;
       }
 
-      var typeNameSpec = typeName;
       // "a; b" becomes ["a","b"], and a null value becomes one empty argument.
       var args = Array.ConvertAll(value.Split(';'), s => s.Trim());
 
-      return Utility.CreateInstance<IDataSource>(typeNameSpec, args);
+      return Utility.CreateInstance<IDataSource>(typeName, args);
     }
 
     internal static IDataSource FromArgs(ICreateDataSourceContext context)
