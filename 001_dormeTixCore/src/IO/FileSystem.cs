@@ -19,7 +19,7 @@ namespace dormeTix.Core.IO
             return GetAttributes(fileName, out errorCode) != unchecked((FileAttributes)(-1));
         }
 
-        public static void CheckFlleName(string fileName, string paramName)
+        public static void CheckFileName(string fileName, string paramName)
         {
             if (fileName is null)
                 throw new ArgumentNullException(paramName, Resources.ArgumentNullFileName);
@@ -368,8 +368,8 @@ namespace dormeTix.Core.IO
 
         private static void InternalMove(string sourceFileName, string destFileName, MoveFileFlags flags, IRetrySettings retrySettings)
         {
-            CheckFlleName(sourceFileName, nameof(sourceFileName));
-            CheckFlleName(destFileName, nameof(destFileName));
+            CheckFileName(sourceFileName, nameof(sourceFileName));
+            CheckFileName(destFileName, nameof(destFileName));
 
             sourceFileName = Path.GetFullPath(sourceFileName);
             destFileName = Path.GetFullPath(destFileName);
