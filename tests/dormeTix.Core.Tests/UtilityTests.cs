@@ -36,10 +36,11 @@ public class UtilityTests
 	public void ThreadPoolRunsFrontFirst()
 	{
 		List<string> order = [];
-		using ManualResetEventSlim gate = new();
+		using ManualResetEventSlim gate = new(), started = new();
 		Action c = () => order.Add("c");
 		Utilities.ThreadPool pool = new(1);
-		pool.AddBack(() => gate.Wait());
+		pool.AddBack(() => { started.Set(); gate.Wait(); });
+		started.Wait();
 		pool.AddBack(() => order.Add("b"));
 		pool.AddBack(c);
 		pool.AddFront(() => order.Add("a"));
